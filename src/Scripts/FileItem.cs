@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class FileItem {
+
+    public string name;
+    public string fileName;
+
+    public FileItem(string nm, string fn)
+    {
+        name = nm;
+        fileName = fn;
+
+    }
+}
