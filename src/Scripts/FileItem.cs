@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class FileItem {
 
+    public string stringValues;
     public string name;
     public string fileName;
 

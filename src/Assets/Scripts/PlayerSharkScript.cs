@@ -164,7 +164,7 @@ public class PlayerSharkScript : MonoBehaviour {
 						gpcScript.PlayLandingSplash();
 						endSplashPlayed = true;
 						if(jumpersAte > 1){
-							gpcScript.sfsAchievements.AteCombo();
+							gpcScript.sollavoAchievements.AteCombo();
 							gpcScript.PlayComboMunch(jumpersAte); //make sound and display on screen a 'combo!' if we ate 2 or more
 						}
 					}
@@ -192,7 +192,7 @@ public class PlayerSharkScript : MonoBehaviour {
 						ateSomethingAdded = true;
 						int sharkDirMultiplier = -15 * gpcScript.GetGameLevel();
 						gpcScript.AddScoreBubble(sharkDirMultiplier, transform.position + new Vector3(0.75f * sharkDir, 0, 0));
-						gpcScript.sfsAchievements.BadJump();
+						gpcScript.sollavoAchievements.BadJump();
 					}
 					//award a tooth if we ate something
 					else if(curSharkFrame >= maxSharkFrame && ateSomething){
@@ -205,7 +205,7 @@ public class PlayerSharkScript : MonoBehaviour {
 			if(ateSomethingBad && badItemType != -1 && ateSomethingAdded == false){
 				ateSomethingAdded = true;
 				if(badItemType == 1){ //indigestion - veggie jumpers
-					gpcScript.sfsAchievements.AteVeggie();
+					gpcScript.sollavoAchievements.AteVeggie();
 					if(!gpcScript.InstantRespawn()){
 						indigestion = true;
 						indigestionEffect.GetComponent<ParticleSystem>().enableEmission = true;
@@ -215,7 +215,7 @@ public class PlayerSharkScript : MonoBehaviour {
 					}
 				}
 				if(badItemType == 2){ //explode - regular dynamite
-					gpcScript.sfsAchievements.AteDynamite();
+					gpcScript.sollavoAchievements.AteDynamite();
 					if(!gpcScript.InstantRespawn()){
 						endSplashPlayed = true;
 						sharkExploded = true;
@@ -224,7 +224,7 @@ public class PlayerSharkScript : MonoBehaviour {
 					}
 				}
 				if(badItemType == 3){ //explode again
-					gpcScript.sfsAchievements.AteDynamite();
+					gpcScript.sollavoAchievements.AteDynamite();
 					if(!gpcScript.InstantRespawn()){
 						endSplashPlayed = true;
 						sharkExploded = true;
@@ -461,7 +461,7 @@ public class PlayerSharkScript : MonoBehaviour {
 				boundingSphere.enabled = false;
 				snubFrame = 0;
 				otherCollider.gameObject.tag = "cageBrokenByShark";
-				gpcScript.sfsAchievements.NoseBrokeCage();
+				gpcScript.sollavoAchievements.NoseBrokeCage();
 			}
 			if(otherCollider.gameObject.tag == "spear"){ //spear
 				gpcScript.PlaySpearHit();
@@ -496,17 +496,17 @@ public class PlayerSharkScript : MonoBehaviour {
 					ateSomething = true;
 					typeAte = jumperType;
 					if (jumperType == 8) {
-						gpcScript.sfsAchievements.AteCrew();
+						gpcScript.sollavoAchievements.AteCrew();
 					} else if (jumperType == 12) {
-						gpcScript.sfsAchievements.AteMedic();
+						gpcScript.sollavoAchievements.AteMedic();
 					} else if (jumperType == 13) {
-						gpcScript.sfsAchievements.AtePriest();
+						gpcScript.sollavoAchievements.AtePriest();
 					} else if (jumperType == 14) {
-						gpcScript.sfsAchievements.AteHarpooner();
+						gpcScript.sollavoAchievements.AteHarpooner();
 					} else if (9 <= jumperType && jumperType <= 11) {
-						gpcScript.sfsAchievements.AteStar();
+						gpcScript.sollavoAchievements.AteStar();
 					} else {
-						gpcScript.sfsAchievements.AteJumper();
+						gpcScript.sollavoAchievements.AteJumper();
 					}
 				}
 				gpcScript.PlayMunch();

@@ -1759,6 +1759,7 @@ public class gamePlayScript : MonoBehaviour {
 		if (ch > 0)
 		{
 			UpdateTally(1);
+			PlayToothReward();
 		}
 	}
 	

@@ -2244,6 +2244,7 @@ public class TitleScript : MonoBehaviour {
 		}
 		else {
 			returnedScores = "Invalid Query";
+			ProcessScores();
 		}
 	}
 	
@@ -3201,14 +3202,4 @@ public class TitleScript : MonoBehaviour {
 	
 	
 	
-}
-
-public class FileItem {
-	public string stringValues;
-	public string name;
-	public string fileName;
-	public FileItem(string n, string fn){
-		name = n;
-		fileName = fn;
-	}
 }

@@ -272,7 +272,7 @@ public class JumperScript : MonoBehaviour {
 
                 if (cageHP < 1)
                 {
-                    gpcScript.sfsAchievements.BrokeCage();
+                    gpcScript.sollavoAchievements.BrokeCage();
                     gpcScript.PlayCageHit(true, sharkCage.transform.position);
                     sharkCage.SetActive(false);
                     caged = false;

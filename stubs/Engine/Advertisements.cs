@@ -1,0 +1,27 @@
+// Stand-in for the Unity Ads service (UnityEngine.Advertisements: Advertisement, ShowOptions, ShowResult).
+// Not the ad service: no ad is fetched or shown; an ad is always ready and its show ends Finished at once.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		/// <summary>How many ads have been shown in this run.</summary>
+		public static int Shown { get; private set; }
+		public static bool IsReady() => true;
+		public static bool IsReady(string placementId) => true;
+		public static void Show(string placementId, ShowOptions options)
+		{
+			Shown++;
+			Host.Output("[ad] " + (placementId ?? "video"));
+			options?.resultCallback?.Invoke(ShowResult.Finished);
+		}
+	}
+}
