@@ -19,11 +19,12 @@ namespace UnityEngine
 		static AsyncOperation pendingLoad;
 		static float fixedClock;
 		static int tick;
+		static bool building;
 
 		/// <summary>Scene builders by name, matched regardless of case.</summary>
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		public static string SceneName { get; private set; }
-		public static bool QuitRequested { get; internal set; }
+		public static bool QuitRequested { get; set; }
 		public static Action<string> Output = Console.WriteLine;
 
 		/// <summary>A GameObject that belongs to no scene (a prefab asset): it gets no messages; Instantiate copies it into the scene.</summary>
@@ -49,7 +50,12 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.owner.destroyed);
 			SceneName = Scenes.Keys.First(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
 			Output("[scene] " + SceneName);
-			Scenes[SceneName]();
+			int first = objects.Count;
+			building = true;
+			try { Scenes[SceneName](); }
+			finally { building = false; }
+			// as a loaded scene: every field is set before the first Awake
+			foreach (var g in objects.Skip(first).Where(g => g.transform.parent == null).ToList()) Awaken(g);
 		}
 
 		internal static AsyncOperation RequestLoad(string name)
@@ -131,7 +137,7 @@ namespace UnityEngine
 
 		internal static void Awaken(GameObject g)
 		{
-			if (!g.InScene || !g.activeInHierarchy) return;
+			if (building || !g.InScene || !g.activeInHierarchy) return;
 			foreach (var b in g.components.OfType<MonoBehaviour>().ToList())
 				if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
 			foreach (var child in g.transform.children.ToList()) Awaken(child.gameObject);
