@@ -97,21 +97,23 @@ namespace Sharks
 				else input = new StreamReader(args[i]);
 			}
 			string last = null; int repeats = 0;
+			void Flush() { if (repeats > 0) Console.WriteLine("  (repeated " + repeats + " more times)"); last = null; repeats = 0; }
 			Host.Output = text =>
 			{
 				if (text == last) { repeats++; return; }
-				if (repeats > 0) Console.WriteLine("  (repeated " + repeats + " more times)");
+				Flush();
 				Console.WriteLine(text);
-				last = text; repeats = 0;
+				last = text;
 			};
 			Start();
 			string line;
 			while (!Host.QuitRequested && (line = input.ReadLine()) != null)
 			{
+				Flush();
 				Console.WriteLine("> " + line);
-				last = null;
 				Run(line);
 			}
+			Flush();
 			PlayerPrefs.Save();
 		}
 	}

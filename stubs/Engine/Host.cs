@@ -78,6 +78,7 @@ namespace UnityEngine
 				fixedClock -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Broadcast("FixedUpdate");
+				StartPending();
 				Physics2D.Simulate(Time.fixedDeltaTime);
 			}
 			Time.deltaTime = scaled;
@@ -98,15 +99,24 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
+		// Start comes before a behaviour's first FixedUpdate, Update or physics message, also for those that the
+		// Starts themselves create
+		static void StartPending()
+		{
+			for (bool again = true; again;)
+			{
+				again = false;
+				foreach (var b in SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+					if (!b.started && Eligible(b)) { b.started = true; again = true; Call(b, "Start"); }
+			}
+		}
+
 		static void Broadcast(string message)
 		{
+			StartPending();
 			foreach (var g in SceneObjects())
 				foreach (var b in g.components.OfType<MonoBehaviour>().ToList())
-				{
-					if (!Eligible(b)) continue;
-					if (!b.started) { b.started = true; Call(b, "Start"); if (!Eligible(b)) continue; }
-					Call(b, message);
-				}
+					if (b.started && Eligible(b)) Call(b, message);
 		}
 
 		static bool Eligible(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.InScene && b.gameObject.activeInHierarchy;
