@@ -65,7 +65,7 @@ namespace Sharks
 					Host.Step(Frame);
 					break;
 				case "labels":
-					foreach (var g in Host.SceneObjects().Where(g => g.activeInHierarchy))
+					foreach (var g in Host.SceneObjects().Where(g => g.activeInHierarchy && g.transform.lossyScale != Vector3.zero))
 					{
 						string shown = g.GetComponent<UILabel>()?.text ?? g.GetComponent<EasyFontTextMesh>()?.Text;
 						if (!string.IsNullOrWhiteSpace(shown)) Host.Output("  " + g.name + ": " + shown.Replace("\n", "\\n"));

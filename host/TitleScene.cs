@@ -233,7 +233,7 @@ namespace Sharks
 			for (int i = 0; i < items.Length; i++)
 			{
 				var (id, price, currency, tab, name) = items[i];
-				var item = Obj("StoreItemObjects[" + i + "]", panels[tab].transform);
+				var item = title.StoreItemObjects[i] = Obj("StoreItemObjects[" + i + "]", panels[tab].transform);
 				var s = item.AddComponent<storeItem>();
 				s.itemID = id; s.price = price; s.currencyType = currency;
 				s.titleLabel = Make<UILabel>("titleLabel", item.transform);

@@ -1056,6 +1056,7 @@ public class gamePlayScript : MonoBehaviour {
 			else
 			{
 				onPause(this.gameObject);
+				return;
 			}
 		}		
 		

@@ -1,0 +1,73 @@
+using System.Globalization;
+using Sharks;
+using UnityEngine;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test: a fresh engine, the game's scenes from the start program, a web server stand-in of
+/// its own on 127.0.0.1, and saved data in a temp folder.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly GameServer server;
+	protected readonly string folder = Path.Combine(Path.GetTempPath(), "sharks-test-" + Guid.NewGuid().ToString("N"));
+	protected readonly List<string> log = new List<string>();
+
+	protected GameTest()
+	{
+		Directory.CreateDirectory(folder);
+		server = new GameServer(0, Path.Combine(folder, "server.json"), Path.Combine(AppContext.BaseDirectory, "achievements.txt"));
+		WWW.Proxy = "http://127.0.0.1:" + server.Port;
+		Host.Reset();
+		Host.Output = log.Add;
+		Application.persistentDataPath = Path.Combine(folder, "data");
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		helpers.Achievements.Clear();
+		helpers.AllAchievements.Clear();
+		Game.Start();
+		Do("wait 0.2");
+	}
+
+	public void Dispose()
+	{
+		server.Dispose();
+		try { Directory.Delete(folder, true); } catch (IOException) { }
+	}
+
+	protected void Do(params string[] commands)
+	{
+		foreach (var c in commands) Game.Run(c);
+	}
+
+	protected static GameObject Find(string name) => Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+	protected static string Label(string name) => Find(name)?.GetComponent<UILabel>()?.text;
+	protected static T Script<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+	protected static int Teeth => CryptoPlayerPrefs.GetInt("teeth");
+
+	/// <summary>A new player signs up through the profile screens and is back at the menu.</summary>
+	protected void SignUp(string name = "Sharky")
+	{
+		Do("click playButton", "wait 0.2", "type nameEntryLabel " + name, "click createNewButton", "wait 0.3", "click loginLaunchButton", "wait 0.3");
+	}
+
+	protected void GiveTeeth(int teeth)
+	{
+		var account = server.Answer("asnsTally.php", new Dictionary<string, string> { ["uid"] = PlayerPrefs.GetString("userID") });
+		server.Answer("updTly.php", new Dictionary<string, string> { ["profileName"] = PlayerPrefs.GetString("userID"), ["tly"] = teeth.ToString() });
+		CryptoPlayerPrefs.SetInt("teeth", teeth);
+	}
+
+	/// <summary>Signs up and launches the game, waiting until the intro has handed over to play.</summary>
+	protected gamePlayScript StartGame()
+	{
+		SignUp();
+		Do("click playButton", "wait 2");
+		Assert.Equal("gamePlay_scene", Host.SceneName);
+		var game = Script<gamePlayScript>();
+		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		Assert.True(game.IsPlaying());
+		return game;
+	}
+
+	protected static string F(float v) => v.ToString("0.00", CultureInfo.InvariantCulture);
+}
