@@ -89,9 +89,10 @@ namespace Sharks
 			game.bgMusic = Obj("bgMusic", gs, typeof(AudioSource));
 			game.SharkJumpAudioSource = Obj("SharkJumpAudioSource", gs, typeof(AudioSource));
 			game.islandGuys = new GameObject[32];
+			var island = Obj("island").transform;
 			for (int i = 0; i < 32; i++)
 			{
-				var guy = Obj("islandGuys[" + i + "]", gs, typeof(SpriteRenderer)).AddComponent<IslandGuyScript>();
+				var guy = Obj("islandGuys[" + i + "]", island, typeof(SpriteRenderer)).AddComponent<IslandGuyScript>();
 				guy.transform.position = new Vector3(-0.8f + (i % 8) * 0.2f, -0.9f + (i / 8) * 0.1f, 3f);
 				guy.swimmerHeads = Sprites("swimmerHeads", 17);
 				guy.headSR = Make<SpriteRenderer>("head", guy.transform);

@@ -71,3 +71,28 @@ public abstract class GameTest : IDisposable
 
 	protected static string F(float v) => v.ToString("0.00", CultureInfo.InvariantCulture);
 }
+
+public abstract class PlayTest : GameTest
+{
+	protected static IEnumerable<JumperScript> Falling() =>
+		Host.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<JumperScript>())
+			.Where(j => j != null && j.alive && !j.ate && j.jumperType < 15 && !j.sharkCage.activeSelf);
+
+	/// <summary>Waits for a falling jumper at the right height and taps the water under it; true when it was eaten.</summary>
+	protected bool TapUnderAJumper(float seconds = 15f)
+	{
+		for (float t = 0; t < seconds; t += 1f / 60f)
+		{
+			var j = Falling().FirstOrDefault(j => j.transform.position.y > 0.6f && j.transform.position.y < 1.4f && Math.Abs(j.transform.position.x) < 5.5f);
+			if (j != null)
+			{
+				float x = j.transform.position.x;
+				float tapX = x + 0.9f >= 0 ? x + 0.9f : x - 0.9f;
+				Do("tap " + F(tapX) + " -1.2", "wait 0.8");
+				return j.ate;
+			}
+			Do("wait 0.0167");
+		}
+		return false;
+	}
+}
