@@ -38,6 +38,7 @@ public abstract class GameTest : IDisposable
 		foreach (var c in commands) Game.Run(c);
 	}
 
+	public static GameObject Object(string name) => Host.SceneObjects().FirstOrDefault(g => g.name == name);
 	protected static GameObject Find(string name) => Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 	protected static string Label(string name) => Find(name)?.GetComponent<UILabel>()?.text;
 	protected static T Script<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
@@ -95,4 +96,11 @@ public abstract class PlayTest : GameTest
 		}
 		return false;
 	}
+}
+
+public static class Rows
+{
+	/// <summary>The texts of the labels under an object, in order.</summary>
+	public static string[] Texts(this GameObject g) => g.GetComponentsInChildren<UILabel>(true).Select(l => l.text).ToArray();
+	public static string Row(string container, int i) => string.Join("|", GameTest.Object(container + "[" + i + "]").Texts());
 }
