@@ -202,7 +202,7 @@ namespace Sharks
 			Obj("swimmerBody", swimmer.transform, typeof(SpriteRenderer));
 			Obj("swimmerHead", swimmer.transform, typeof(SpriteRenderer));
 			swimmer.swimmerBodies = Sprites("swimmerBodies", 6);
-			Body(swimmer.gameObject, 0f, 4f);
+			Body(swimmer.gameObject, 0f, 1f);
 			j.swimmerPreFab = swimmer.gameObject;
 			var spear = Prefab("spearFab", typeof(SpriteRenderer), typeof(spearScript));
 			Body(spear, 0.6f, 0f);

@@ -75,6 +75,50 @@ public abstract class GameTest : IDisposable
 
 public abstract class PlayTest : GameTest
 {
+	protected gamePlayScript game;
+
+	protected static void Set(object o, string field, object value) =>
+		o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(o, value);
+	protected static T Get<T>(object o, string field) =>
+		(T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(o);
+
+	/// <summary>The player owns these power-ups (doubler|respawner|nullifier|needle|piranha|chem|nuke|ads) on the server.</summary>
+	protected void GivePowerUps(string pups)
+	{
+		server.Answer("updPup.php", new() { ["profileName"] = PlayerPrefs.GetString("userID"), ["pups"] = pups });
+		Host.LoadScene("title_scene");
+		Do("wait 0.3");
+	}
+
+	/// <summary>No new jumpers, and none in the air: only what a test puts there.</summary>
+	protected void Quiet()
+	{
+		Set(game, "jumpTimer", 1000f);
+		foreach (var j in Host.SceneObjects().Select(g => g.GetComponent<JumperScript>()).Where(j => j != null && j.jumperInUse))
+			j.alive = false;
+		Do("wait 0.1");
+	}
+
+	/// <summary>A jumper of that type hangs over the water at (x, 0.7); returns it.</summary>
+	protected JumperScript Hang(int type, float x = 1.3f, float y = 0.7f)
+	{
+		var j = game.JumperFabs.Select(g => g.GetComponent<JumperScript>()).First(j => !j.jumperInUse);
+		j.ResetJumper(false);
+		Set(j, "caged", false);
+		j.sharkCage.SetActive(false);
+		j.jumperType = j.headColor = type;
+		j.transform.position = new Vector3(x, y, 0f);
+		var rb = j.GetComponent<Rigidbody2D>();
+		rb.gravityScale = 0f;
+		rb.velocity = Vector2.zero;
+		return j;
+	}
+
+	/// <summary>A shark leaps from the water under a hanging jumper (at x + 0.7).</summary>
+	protected void LeapAt(JumperScript j, float wait = 0.8f) => Do("tap " + F(j.transform.position.x + 0.7f) + " -1.2", "wait " + F(wait));
+
+	protected int Score => int.Parse(Label("ngui_score"), System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture);
+
 	protected static IEnumerable<JumperScript> Falling() =>
 		Host.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<JumperScript>())
 			.Where(j => j != null && j.alive && !j.ate && j.jumperType < 15 && !j.sharkCage.activeSelf);

@@ -74,25 +74,26 @@ namespace UnityEngine
 			foreach (var rb in scene.SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList()) rb.Integrate(dt);
 			var cols = scene.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live).ToList();
 			contacts.RemoveWhere(p => !p.Item1.Live || !p.Item2.Live || !Overlap(p.Item1, p.Item2));
+			var started = new List<(Collider2D a, Collider2D b)>();
 			for (int i = 0; i < cols.Count; i++)
 				for (int j = i + 1; j < cols.Count; j++)
 				{
 					Collider2D a = cols[i], b = cols[j];
 					if (contacts.Contains((a, b)) || contacts.Contains((b, a))) continue;
 					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-					if (!a.Live || !b.Live || !Overlap(a, b)) continue;
-					contacts.Add((a, b));
-					if (a.isTrigger || b.isTrigger)
-					{
-						Host.SendMessage(a.gameObject, "OnTriggerEnter2D", b);
-						Host.SendMessage(b.gameObject, "OnTriggerEnter2D", a);
-					}
-					else
-					{
-						Host.SendMessage(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
-						Host.SendMessage(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
-					}
+					if (Overlap(a, b)) { contacts.Add((a, b)); started.Add((a, b)); }
 				}
+			// triggers first, then collisions
+			foreach (var (a, b) in started.Where(p => p.a.isTrigger || p.b.isTrigger))
+			{
+				if (a.Live && b.Live) Host.SendMessage(a.gameObject, "OnTriggerEnter2D", b);
+				if (a.Live && b.Live) Host.SendMessage(b.gameObject, "OnTriggerEnter2D", a);
+			}
+			foreach (var (a, b) in started.Where(p => !p.a.isTrigger && !p.b.isTrigger))
+			{
+				if (a.Live && b.Live) Host.SendMessage(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
+				if (a.Live && b.Live) Host.SendMessage(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
+			}
 		}
 
 		static bool Overlap(Collider2D a, Collider2D b) => Vector2.Distance(a.Center, b.Center) < a.WorldRadius + b.WorldRadius;
