@@ -90,6 +90,14 @@ public abstract class PlayTest : GameTest
 		Do("wait 0.3");
 	}
 
+	/// <summary>The gameplay scene straight from the title, without the intro's wait (for rules that need no play).</summary>
+	protected void LoadGame()
+	{
+		Host.LoadScene("gamePlay_scene");
+		Do("wait 0.1");
+		game = Script<gamePlayScript>();
+	}
+
 	/// <summary>No new jumpers, and none in the air: only what a test puts there.</summary>
 	protected void Quiet()
 	{
