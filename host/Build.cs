@@ -57,6 +57,15 @@ namespace Sharks
 			return a;
 		}
 
+		/// <summary>A cloud drifting on a body with no gravity.</summary>
+		public static Transform Cloud(string name, Transform parent, float x, float y)
+		{
+			var cloud = Obj(name, parent, typeof(SpriteRenderer));
+			cloud.transform.position = new Vector3(x, y, 4f);
+			Body(cloud, 0f, 1f);
+			return cloud.transform;
+		}
+
 		public static Rigidbody2D Body(GameObject g, float gravityScale, float drag, float mass = 1f)
 		{
 			var rb = g.GetComponent<Rigidbody2D>() ?? g.AddComponent<Rigidbody2D>();

@@ -79,12 +79,8 @@ namespace Sharks
 			coptor.asrc = game.coptor.GetComponent<AudioSource>();
 			coptor.transform.position = new Vector3(15f, 0.48f, -5f);
 			Fill(coptor, coptor.transform);
-			game.cloud0 = Obj("cloud0", gs, typeof(SpriteRenderer)).transform;
-			game.cloud1 = Obj("cloud1", gs, typeof(SpriteRenderer)).transform;
-			game.cloud0.position = new Vector3(-3f, 2.8f, 4f);
-			game.cloud1.position = new Vector3(6f, 3.1f, 4f);
-			Body(game.cloud0.gameObject, 0f, 1f);
-			Body(game.cloud1.gameObject, 0f, 1f);
+			game.cloud0 = Cloud("cloud0", gs, -3f, 2.8f);
+			game.cloud1 = Cloud("cloud1", gs, 6f, 3.1f);
 			game.lightning = Objs("lightning", 3, gs, typeof(SpriteRenderer));
 			game.bgMusic = Obj("bgMusic", gs, typeof(AudioSource));
 			game.SharkJumpAudioSource = Obj("SharkJumpAudioSource", gs, typeof(AudioSource));

@@ -46,12 +46,8 @@ namespace Sharks
 			title.ripplePreFab = Prefab("ripplePreFab", typeof(SpriteRenderer), typeof(RippleScript));
 			title.StarFabs = new GameObject[50];
 			title.Ripples = new GameObject[50];
-			title.cloud0 = Obj("cloud0", ts, typeof(SpriteRenderer)).transform;
-			title.cloud1 = Obj("cloud1", ts, typeof(SpriteRenderer)).transform;
-			title.cloud0.position = new Vector3(-3f, 2.8f, 4f);
-			title.cloud1.position = new Vector3(6f, 3.1f, 4f);
-			Body(title.cloud0.gameObject, 0f, 1f);
-			Body(title.cloud1.gameObject, 0f, 1f);
+			title.cloud0 = Cloud("cloud0", ts, -3f, 2.8f);
+			title.cloud1 = Cloud("cloud1", ts, 6f, 3.1f);
 			title.lightning = Objs("lightning", 3, ts, typeof(SpriteRenderer));
 
 			// the UI

@@ -105,9 +105,9 @@ public class GameJobsTests : PlayTest
 		Assert.Equal("Respawning", game.sharkIndicatorLabels[0].text);
 		Do("wait 5");
 		game.DropPlaneDecoy(new Vector3(2f, 2f, 0f));
-		Do("wait 3");
 		var decoy = game.PlaneDecoys.First(d => d.GetComponent<decoyScript>().IsInUse());
-		Do("tap " + F(decoy.transform.position.x + 0.7f) + " -2.7", "wait 0.5");
+		for (int i = 0; i < 300 && decoy.transform.position.y > -2.2f; i++) Do("wait 0.02");
+		Do("wait 0.1", "tap " + F(decoy.transform.position.x + 0.7f) + " -2.7", "wait 0.5");
 		Assert.Equal("Infatuated", game.sharkIndicatorLabels[0].text);
 	}
 
@@ -117,17 +117,20 @@ public class GameJobsTests : PlayTest
 		game = StartGame();
 		Quiet();
 		game.DropPlaneBomb(new Vector3(2f, 2f, 0f));
-		Do("wait 3");
+		var mine = game.PlaneMines.First(m => m.GetComponent<mineScript>().IsInUse());
+		for (int i = 0; i < 300 && mine.transform.position.y > -2.2f; i++) Do("wait 0.02");
 		var shark = game.playerSharks[0].GetComponent<PlayerSharkScript>();
-		Do("tap 2 -2.2");
+		Do("wait 0.1", "tap 2 -2.2");
 		Assert.False(shark.inUse);
 		Set(game, "pUp3", true);
 		Do("tap 2 -2.2");
 		Assert.True(shark.inUse);
 		Do("wait 1");
 		game.DropPlaneDecoy(new Vector3(-2f, 2f, 0f));
-		Do("wait 3");
 		var decoy = game.PlaneDecoys.Select(d => d.GetComponent<decoyScript>()).First(d => d.IsInUse());
+		for (int i = 0; i < 300 && decoy.transform.position.y > -2.2f; i++) Do("wait 0.02");
+		Do("wait 0.1", "tap " + F(decoy.transform.position.x) + " -2.25", "wait 0.3");
+		Assert.True(decoy.IsInUse());
 		Set(game, "pUp4", true);
 		Do("tap " + F(decoy.transform.position.x) + " -2.25", "wait 0.3");
 		Assert.False(decoy.IsInUse());

@@ -1,6 +1,7 @@
 // Small working replacement of NGUI, the Unity UI asset the scripts use (UIWidget, UILabel, UIPanel,
 // UI2DSprite, UISprite, UIButton, UIInput, UIGrid, UIEventListener, UICamera, and the tweens).
 // Not NGUI: written from the scripts' calls. Nothing is drawn; a host clicks through UIEventListener.
+using System;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -69,9 +70,10 @@ public abstract class UITweener : MonoBehaviour
 	public float duration;
 	float elapsed;
 
-	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+	protected static T Begin<T>(GameObject go, float duration, Action<T> target) where T : UITweener
 	{
 		var t = go.GetComponent<T>() ?? go.AddComponent<T>();
+		target(t);
 		t.duration = duration;
 		t.elapsed = 0f;
 		t.Capture();
@@ -95,12 +97,7 @@ public abstract class UITweener : MonoBehaviour
 public class TweenAlpha : UITweener
 {
 	public float from, to;
-	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-	{
-		var t = go.GetComponent<TweenAlpha>() ?? go.AddComponent<TweenAlpha>();
-		t.to = alpha;
-		return Begin<TweenAlpha>(go, duration);
-	}
+	public static TweenAlpha Begin(GameObject go, float duration, float alpha) => Begin<TweenAlpha>(go, duration, t => t.to = alpha);
 	public float value
 	{
 		get
@@ -123,12 +120,7 @@ public class TweenAlpha : UITweener
 public class TweenPosition : UITweener
 {
 	public Vector3 from, to;
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		var t = go.GetComponent<TweenPosition>() ?? go.AddComponent<TweenPosition>();
-		t.to = pos;
-		return Begin<TweenPosition>(go, duration);
-	}
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) => Begin<TweenPosition>(go, duration, t => t.to = pos);
 	protected override void Capture() { from = transform.localPosition; }
 	protected override void Apply(float f) { transform.localPosition = Vector3.Lerp(from, to, f); }
 }
@@ -136,12 +128,7 @@ public class TweenPosition : UITweener
 public class TweenScale : UITweener
 {
 	public Vector3 from, to;
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		var t = go.GetComponent<TweenScale>() ?? go.AddComponent<TweenScale>();
-		t.to = scale;
-		return Begin<TweenScale>(go, duration);
-	}
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale) => Begin<TweenScale>(go, duration, t => t.to = scale);
 	protected override void Capture() { from = transform.localScale; }
 	protected override void Apply(float f) { transform.localScale = Vector3.Lerp(from, to, f); }
 }
@@ -149,12 +136,7 @@ public class TweenScale : UITweener
 public class TweenRotation : UITweener
 {
 	public Quaternion from, to;
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		var t = go.GetComponent<TweenRotation>() ?? go.AddComponent<TweenRotation>();
-		t.to = rot;
-		return Begin<TweenRotation>(go, duration);
-	}
+	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot) => Begin<TweenRotation>(go, duration, t => t.to = rot);
 	protected override void Capture() { from = transform.localRotation; }
 	protected override void Apply(float f) { transform.localRotation = Quaternion.Slerp(from, to, f); }
 }
@@ -162,12 +144,7 @@ public class TweenRotation : UITweener
 public class TweenVolume : UITweener
 {
 	public float from, to;
-	public static TweenVolume Begin(GameObject go, float duration, float volume)
-	{
-		var t = go.GetComponent<TweenVolume>() ?? go.AddComponent<TweenVolume>();
-		t.to = volume;
-		return Begin<TweenVolume>(go, duration);
-	}
+	public static TweenVolume Begin(GameObject go, float duration, float volume) => Begin<TweenVolume>(go, duration, t => t.to = volume);
 	protected override void Capture() { var a = GetComponent<AudioSource>(); from = a != null ? a.volume : to; }
 	protected override void Apply(float f) { var a = GetComponent<AudioSource>(); if (a != null) a.volume = Mathf.Lerp(from, to, f); }
 }

@@ -32,80 +32,50 @@ public class SOLLAVOAchieveMentSystem : MonoBehaviour
 	public void FetchAll()
 	{
 		LoadAllComplete = false;
-		StartCoroutine(FetchAllAchievements());
+		StartCoroutine(Fetch("asnsachall.php", string.Empty, delegate(string data) {
+			helpers.AllAchievements = ParseAchievements(data);
+			LoadAllComplete = true;
+		}));
 	}
 
 	public void FetchAchievementList(string uid)
 	{
 		LoadPlayerComplete = false;
-		StartCoroutine(FetchPlayerAchievements(uid));
-	}
-
-	public void GetAchievementTallies(string uid)
-	{
-		StartCoroutine(FetchTallies(uid));
-	}
-
-	IEnumerator FetchAllAchievements()
-	{
-		WWWForm form = new WWWForm();
-		form.AddField("Key", SECRET_KEY);
-		WWW www = new WWW("http://scores.example/asnsachall.php", form);
-		yield return www;
-		if (www.error == null)
-		{
-			helpers.AllAchievements = ParseAchievements(www.text);
-		}
-		else
-		{
-			Debug.LogError("Invalid Query - " + www.error);
-		}
-		LoadAllComplete = true;
-	}
-
-	IEnumerator FetchPlayerAchievements(string uid)
-	{
 		if (uid == "-1" || uid == string.Empty)
 		{
 			helpers.ClearAchievements();
 			LoadPlayerComplete = true;
-			yield break;
+			return;
 		}
-		WWWForm form = new WWWForm();
-		form.AddField("Key", SECRET_KEY);
-		form.AddField("un", uid);
-		WWW www = new WWW("http://scores.example/asnsachlist.php", form);
-		yield return www;
-		if (www.error == null)
-		{
-			helpers.Achievements = ParseAchievements(www.text);
-		}
-		else
-		{
-			Debug.LogError("Invalid Query - " + www.error);
-		}
-		LoadPlayerComplete = true;
+		StartCoroutine(Fetch("asnsachlist.php", uid, delegate(string data) {
+			helpers.Achievements = ParseAchievements(data);
+			LoadPlayerComplete = true;
+		}));
 	}
 
-	IEnumerator FetchTallies(string uid)
+	public void GetAchievementTallies(string uid)
 	{
-		WWWForm form = new WWWForm();
-		form.AddField("Key", SECRET_KEY);
-		form.AddField("un", uid);
-		WWW www = new WWW("http://scores.example/asnsachtly.php", form);
-		yield return www;
-		if (www.error == null)
-		{
-			string[] items = www.text.Split(new string[] { PIPE }, StringSplitOptions.RemoveEmptyEntries);
+		StartCoroutine(Fetch("asnsachtly.php", uid, delegate(string data) {
+			string[] items = data.Split(new string[] { PIPE }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < items.Length && i < tallies.Length; i++)
 			{
 				tallies[i] = Convert.ToInt32(items[i]);
 			}
-		}
-		else
+		}));
+	}
+
+	IEnumerator Fetch(string page, string uid, Action<string> process)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("Key", SECRET_KEY);
+		form.AddField("un", uid);
+		WWW www = new WWW("http://scores.example/" + page, form);
+		yield return www;
+		if (www.error != null)
 		{
 			Debug.LogError("Invalid Query - " + www.error);
 		}
+		process(www.error == null ? www.text : string.Empty);
 	}
 
 	//AID[-]Name[-]Description[-]Requirements[-]AwardAmount[-]Group[-]Tally[-]Goal[-]Date[>>]...
