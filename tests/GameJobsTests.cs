@@ -67,7 +67,9 @@ public class GameJobsTests : PlayTest
 		Assert.True(game.islandGuys[0].activeSelf);
 		var guy = game.islandGuys[0].GetComponent<IslandGuyScript>();
 		Assert.Equal(guy.swimmerHeads[guy.headColor], guy.headSR.sprite);
-		Assert.StartsWith("1 / 3", Label("ngui_safe"));
+		Do("wait 0.05");
+		int saved = game.islandGuys.Count(g => g.activeSelf);
+		Assert.Equal(saved + " / 3  Max", Label("ngui_safe"));
 		Assert.Contains(Host.SceneObjects(), g => g.name.StartsWith("fireWorksPrefabs"));
 	}
 
