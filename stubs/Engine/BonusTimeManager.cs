@@ -12,9 +12,9 @@ namespace ExaGames.Common
 	{
 		public int MaxLives = 1;
 		public float MinutesToRecover = 30f;
-		static readonly DateTime started = DateTime.UtcNow;
+		static readonly DateTime clockStart = DateTime.UtcNow;
 
-		static DateTime Now => started.AddSeconds(Time.unscaledTime);
+		static DateTime Now => clockStart.AddSeconds(Time.unscaledTime);
 
 		public int Lives
 		{
