@@ -20,7 +20,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material mat;
 		public Material material { get => mat ??= new Material(); set => mat = value; }
 	}
@@ -44,14 +43,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f, panStereo;
-		public bool mute, loop;
-		public bool isPlaying { get; private set; }
-		/// <summary>The last clip started, for a look from outside (nothing is heard).</summary>
-		public AudioClip lastPlayed { get; private set; }
-		public void Play() { isPlaying = true; lastPlayed = clip; }
-		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { lastPlayed = c; }
-		public void PlayOneShot(AudioClip c, float volumeScale) { lastPlayed = c; }
+		public bool mute;
+		public void Play() { }
+		public void Stop() { }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public class Camera : Behaviour

@@ -291,7 +291,7 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { None, Escape, Return, Space, R, P, M }
+	public enum KeyCode { Escape, R }
 
 	public static class Input
 	{

@@ -28,7 +28,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
@@ -64,7 +63,6 @@ namespace UnityEngine
 
 		// Unity's order: around z, then x, then y.
 		public static Quaternion Euler(Vector3 e) => Axis(e.y, 1) * Axis(e.x, 0) * Axis(e.z, 2);
-		public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
@@ -137,7 +135,6 @@ namespace UnityEngine
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
-		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Abs(float v) => Math.Abs(v);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sin(float v) => (float)Math.Sin(v);
@@ -151,7 +148,5 @@ namespace UnityEngine
 		static int seedValue;
 		public static int seed { get => seedValue; set { seedValue = value; rng = new System.Random(value); } }
 		public static float value => (float)rng.NextDouble();
-		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 	}
 }

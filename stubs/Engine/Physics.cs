@@ -51,15 +51,11 @@ namespace UnityEngine
 	{
 		public Collider2D collider;
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float distance;
-		public Transform transform => collider?.transform;
 	}
 
 	public static class Physics2D
@@ -116,7 +112,7 @@ namespace UnityEngine
 					if (b > 0 || disc < 0) continue;
 					dist = -b - Mathf.Sqrt(disc);
 				}
-				if (dist < bestDist) { bestDist = dist; best = new RaycastHit2D { collider = c, point = origin + d * dist, distance = dist }; }
+				if (dist < bestDist) { bestDist = dist; best = new RaycastHit2D { collider = c }; }
 			}
 			return best;
 		}
