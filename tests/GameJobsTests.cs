@@ -13,7 +13,9 @@ public class GameJobsTests : PlayTest
 		LeapAt(j);
 		Assert.True(j.ate);
 		Assert.Equal(50, Score);
+		Do("wait 0.3");
 		Assert.True(Teeth > teeth);
+		Assert.Contains(Host.SceneObjects(), g => g.GetComponent<toothAwardScript>()?.IsReady() == false);
 		Assert.True(game.hungerBar.fillAmount > 0f);
 		Do("wait 1", "tap 3 -2", "wait 1");
 		Assert.Equal(35, Score);

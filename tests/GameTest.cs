@@ -123,7 +123,7 @@ public abstract class PlayTest : GameTest
 	}
 
 	/// <summary>A shark leaps from the water under a hanging jumper (at x + 0.7).</summary>
-	protected void LeapAt(JumperScript j, float wait = 0.8f) => Do("tap " + F(j.transform.position.x + 0.7f) + " -1.2", "wait " + F(wait));
+	protected void LeapAt(JumperScript j, float wait = 1f) => Do("tap " + F(j.transform.position.x + 0.7f) + " -1.2", "wait " + F(wait));
 
 	protected int Score => int.Parse(Label("ngui_score"), System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture);
 
