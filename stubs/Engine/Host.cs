@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static void LoadScene(string name)
 		{
 			if (!Scenes.ContainsKey(name)) { Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not registered"); return; }
-			foreach (var g in SceneObjects().Where(g => !g.transform.root.gameObject.keep)) Kill(g);
+			foreach (var g in objects.Where(g => !g.destroyed && !g.transform.root.gameObject.keep).ToList()) Kill(g);
 			objects.RemoveAll(g => g.destroyed);
 			coroutines.RemoveAll(c => c.owner.destroyed);
 			SceneName = Scenes.Keys.First(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
