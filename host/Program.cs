@@ -2,7 +2,8 @@
 // frame loop (1/60 s a frame) only when told, on typed commands from standard input or a file:
 //   wait <seconds> | click <name> | type <name> <text> | tap <x> <y> | key <KeyCode> | labels |
 //   objects <Component> | scene | quit
-// Options: --data <folder> (saved prefs and profiles), --server <http://127.0.0.1:port> (the web server stand-in).
+// Options: --data <folder> (saved prefs and profiles), --server <http://127.0.0.1:port> (a running web server
+// stand-in), or --serve <port> (runs the web server stand-in in this process, its state in the data folder).
 using System;
 using System.IO;
 using System.Linq;
@@ -90,12 +91,17 @@ namespace Sharks
 		static void Main(string[] args)
 		{
 			TextReader input = Console.In;
+			int serve = -1;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--data") Application.persistentDataPath = args[++i];
 				else if (args[i] == "--server") WWW.Proxy = args[++i];
+				else if (args[i] == "--serve") serve = int.Parse(args[++i]);
 				else input = new StreamReader(args[i]);
 			}
+			using var server = serve < 0 ? null
+				: new GameServer(serve, Path.Combine(Application.persistentDataPath, "server.json"), Path.Combine(AppContext.BaseDirectory, "achievements.txt"));
+			if (server != null) WWW.Proxy = "http://127.0.0.1:" + server.Port;
 			string last = null; int repeats = 0;
 			void Flush() { if (repeats > 0) Console.WriteLine("  (repeated " + repeats + " more times)"); last = null; repeats = 0; }
 			Host.Output = text =>
