@@ -178,8 +178,7 @@ public class GameJobsTests : PlayTest
 		SignUp();
 		GivePowerUps("0|0|0|0|3|3|1|0");
 		Do("click playButton", "wait 2.5", "click powerUpStart");
-		game = Script<gamePlayScript>();
-		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		game = UntilPlaying();
 		Quiet();
 		Do("click chemButton", "wait 0.5");
 		Assert.Equal(2, CryptoPlayerPrefs.GetInt("pu_chem"));
@@ -217,8 +216,7 @@ public class GameJobsTests : PlayTest
 		Assert.Equal("restart_scene", Host.SceneName);
 		Do("wait 0.1");
 		Assert.Equal("gamePlay_scene", Host.SceneName);
-		game = Script<gamePlayScript>();
-		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		game = UntilPlaying();
 		Do("click pauseButton", "wait 0.3", "click pause_quit", "wait 0.1");
 		Assert.Equal("title_scene", Host.SceneName);
 	}

@@ -53,7 +53,6 @@ public abstract class GameTest : IDisposable
 
 	protected void GiveTeeth(int teeth)
 	{
-		var account = server.Answer("asnsTally.php", new Dictionary<string, string> { ["uid"] = PlayerPrefs.GetString("userID") });
 		server.Answer("updTly.php", new Dictionary<string, string> { ["profileName"] = PlayerPrefs.GetString("userID"), ["tly"] = teeth.ToString() });
 		CryptoPlayerPrefs.SetInt("teeth", teeth);
 	}
@@ -64,6 +63,12 @@ public abstract class GameTest : IDisposable
 		SignUp();
 		Do("click playButton", "wait 2");
 		Assert.Equal("gamePlay_scene", Host.SceneName);
+		return UntilPlaying();
+	}
+
+	/// <summary>The gameplay scene's script once its intro has handed over to play.</summary>
+	protected gamePlayScript UntilPlaying()
+	{
 		var game = Script<gamePlayScript>();
 		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
 		Assert.True(game.IsPlaying());

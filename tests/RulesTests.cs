@@ -86,8 +86,7 @@ public class RulesTests : PlayTest
 		Do("click playButton", "wait 2.5", "click powerUp3", "click powerUp3", "click powerUp2", "click powerUpStart", "wait 0.5");
 		Assert.Equal(1, CryptoPlayerPrefs.GetInt("pu_respawner"));
 		Assert.Equal(1, CryptoPlayerPrefs.GetInt("pu_nullifier"));
-		game = Script<gamePlayScript>();
-		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		game = UntilPlaying();
 		Quiet();
 		for (int i = 0; i < 4; i++) Assert.True(game.InstantRespawn());
 		var shark = game.playerSharks[0].GetComponent<PlayerSharkScript>();
@@ -111,8 +110,7 @@ public class RulesTests : PlayTest
 		Assert.Equal(100, PlayerPrefs.GetString("localScores").Split("[>>]", StringSplitOptions.RemoveEmptyEntries).Length);
 		PlayerPrefs.SetString("localScores", string.Concat(Enumerable.Range(0, 100).Select(i => "P" + i + "[-]" + i + "[-]All[-]0[-]1[>>]")));
 		Do("click goContinueButton", "wait 0.2", "click playButton", "wait 2");
-		game = Script<gamePlayScript>();
-		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		game = UntilPlaying();
 		Quiet();
 		LeapAt(Hang(0));
 		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
@@ -187,8 +185,7 @@ public class RulesTests : PlayTest
 		server.Answer("asnsachud.php", new() { ["un"] = uid, ["tallies"] = "24|0|0|0|0|0|0|0|24|0|0|0|0" });
 		Host.LoadScene("title_scene");
 		Do("wait 0.3", "click playButton", "wait 2");
-		game = Script<gamePlayScript>();
-		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		game = UntilPlaying();
 		Quiet();
 		int teeth = Teeth;
 		LeapAt(Hang(0), 1f);
@@ -217,8 +214,7 @@ public class RulesTests : PlayTest
 		Assert.Equal(teeth + bonus, Teeth);
 		Assert.Equal(ads + 1, Advertisement.Shown);
 		Do("click goContinueButton", "wait 0.2", "click playButton", "wait 2");
-		game = Script<gamePlayScript>();
-		for (int i = 0; i < 40 && !game.IsPlaying(); i++) Do("wait 0.5");
+		game = UntilPlaying();
 		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
 		Do("wait 4");
 		Assert.Equal(ads + 1, Advertisement.Shown);
