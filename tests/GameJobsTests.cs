@@ -227,8 +227,7 @@ public class GameJobsTests : PlayTest
 		game = StartGame();
 		Quiet();
 		LeapAt(Hang(0));
-		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
-		Do("wait 4");
+		SaveUntilGameOver();
 		Assert.Equal("Score: 50", Label("goScore"));
 		Assert.Equal("Level: 1", Label("goLevel"));
 		Assert.NotNull(Find("goHigh"));

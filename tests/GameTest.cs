@@ -130,6 +130,13 @@ public abstract class PlayTest : GameTest
 	/// <summary>A shark leaps from the water under a hanging jumper (at x + 0.7).</summary>
 	protected void LeapAt(JumperScript j, float wait = 1f) => Do("tap " + F(j.transform.position.x + 0.7f) + " -1.2", "wait " + F(wait));
 
+	/// <summary>Four swimmers reach the island, one more than level 1 allows: the game is over and its panel shown.</summary>
+	protected void SaveUntilGameOver()
+	{
+		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
+		Do("wait 4");
+	}
+
 	protected int Score => int.Parse(Label("ngui_score"), System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture);
 
 	protected static IEnumerable<JumperScript> Falling() =>

@@ -104,8 +104,7 @@ public class RulesTests : PlayTest
 		game = StartGame();
 		Quiet();
 		LeapAt(Hang(0));
-		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
-		Do("wait 4");
+		SaveUntilGameOver();
 		Assert.Null(Find("goHigh"));
 		Assert.Equal(100, PlayerPrefs.GetString("localScores").Split("[>>]", StringSplitOptions.RemoveEmptyEntries).Length);
 		PlayerPrefs.SetString("localScores", string.Concat(Enumerable.Range(0, 100).Select(i => "P" + i + "[-]" + i + "[-]All[-]0[-]1[>>]")));
@@ -113,8 +112,7 @@ public class RulesTests : PlayTest
 		game = UntilPlaying();
 		Quiet();
 		LeapAt(Hang(0));
-		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
-		Do("wait 4");
+		SaveUntilGameOver();
 		Assert.NotNull(Find("goHigh"));
 		var saved = PlayerPrefs.GetString("localScores").Split("[>>]", StringSplitOptions.RemoveEmptyEntries);
 		Assert.Equal(99, saved.Length);
@@ -207,16 +205,14 @@ public class RulesTests : PlayTest
 		Set(game, "gameLevel", 6);
 		CryptoPlayerPrefs.SetInt("numFinishes", 5);
 		int teeth = Teeth, ads = Advertisement.Shown;
-		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
-		Do("wait 4");
+		SaveUntilGameOver();
 		int bonus = int.Parse(Label("goBonus").Substring(2));
 		Assert.InRange(bonus, 20, 35);
 		Assert.Equal(teeth + bonus, Teeth);
 		Assert.Equal(ads + 1, Advertisement.Shown);
 		Do("click goContinueButton", "wait 0.2", "click playButton", "wait 2");
 		game = UntilPlaying();
-		for (int i = 0; i < 4; i++) game.AddSwimmerToIsland(1);
-		Do("wait 4");
+		SaveUntilGameOver();
 		Assert.Equal(ads + 1, Advertisement.Shown);
 		Assert.Equal(7, CryptoPlayerPrefs.GetInt("numFinishes"));
 	}
