@@ -11,11 +11,12 @@ public static class CryptoPlayerPrefs
 	static byte[] Hash(string key) => SHA256.HashData(Encoding.UTF8.GetBytes("sharks:" + key));
 	static string Key(string key) => "c_" + Convert.ToHexString(Hash(key), 0, 8);
 
-	static string Mask(string key, byte[] data)
+	// XOR with the key's hash: the same call masks and unmasks
+	static byte[] Mask(string key, byte[] data)
 	{
 		var h = Hash(key);
 		for (int i = 0; i < data.Length; i++) data[i] ^= h[i % h.Length];
-		return Encoding.UTF8.GetString(data);
+		return data;
 	}
 
 	public static bool HasKey(string key) => PlayerPrefs.HasKey(Key(key));
@@ -23,17 +24,12 @@ public static class CryptoPlayerPrefs
 	public static string GetString(string key)
 	{
 		if (!HasKey(key)) return string.Empty;
-		try { return Mask(key, Convert.FromBase64String(PlayerPrefs.GetString(Key(key)))); }
+		try { return Encoding.UTF8.GetString(Mask(key, Convert.FromBase64String(PlayerPrefs.GetString(Key(key))))); }
 		catch (FormatException) { return string.Empty; }
 	}
 
-	public static void SetString(string key, string value)
-	{
-		var data = Encoding.UTF8.GetBytes(value ?? string.Empty);
-		var h = Hash(key);
-		for (int i = 0; i < data.Length; i++) data[i] ^= h[i % h.Length];
-		PlayerPrefs.SetString(Key(key), Convert.ToBase64String(data));
-	}
+	public static void SetString(string key, string value) =>
+		PlayerPrefs.SetString(Key(key), Convert.ToBase64String(Mask(key, Encoding.UTF8.GetBytes(value ?? string.Empty))));
 
 	public static int GetInt(string key) => int.TryParse(GetString(key), out var v) ? v : 0;
 	public static void SetInt(string key, int value) => SetString(key, value.ToString());

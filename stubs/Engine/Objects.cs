@@ -51,7 +51,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool active = true, keep, prefab, awakened;
+		internal bool active = true, keep, prefab;
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; }
