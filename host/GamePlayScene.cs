@@ -17,7 +17,7 @@ namespace Sharks
 			var cam = Make<Camera>("mainCam");
 			Obj("SOLLAVOAchieveMentSystem", null, typeof(SOLLAVOAchieveMentSystem));
 			var game = Obj("gamePlayScript", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource)).AddComponent<gamePlayScript>();
-			var gs = game.transform;
+			var gs = Obj("world").transform; // not the script's own object, which PlayAudioClip moves to pan its sound
 			game.mainCam = cam;
 			game.miscParentObject = Obj("miscParentObject");
 			var ui = Obj("uiRoot", null, typeof(UIPanel)).transform;
@@ -96,6 +96,8 @@ namespace Sharks
 			}
 			game.BiPlane = Plane(gs);
 			game.UFO = Ufo(gs);
+			game.BiPlane.SetActive(false); // gamePlayScript turns them on from levels 3 and 5
+			game.UFO.SetActive(false);
 
 			// prefabs
 			game.starPreFab = Prefab("starPreFab", typeof(SpriteRenderer), typeof(StarScript));
@@ -151,8 +153,9 @@ namespace Sharks
 			air.al_plane = Obj("al_plane", air.transform, typeof(SpriteRenderer));
 			foreach (var name in new[] { "al_boom", "al_smoke1", "al_smoke2" })
 				typeof(airlinerScript).GetField(name).SetValue(air, Obj(name, air.al_plane.transform, typeof(ParticleSystem)));
-			air.jumpers = Objs("jumpers", 6, air.transform, typeof(SpriteRenderer));
-			for (int i = 0; i < 6; i++) air.jumpers[i].transform.localPosition = new Vector3(-1.5f + i * 0.6f, 4f, 0f);
+			// beside the plane but not under it: step 3 tweens their local position to their world position 3 lower
+			air.jumpers = Objs("jumpers", 6, parent, typeof(SpriteRenderer));
+			for (int i = 0; i < 6; i++) air.jumpers[i].transform.position = new Vector3(-1.5f + i * 0.6f, 60f, 0f);
 			return air.gameObject;
 		}
 
@@ -229,8 +232,8 @@ namespace Sharks
 		{
 			var m = Prefab("minePrefab", typeof(SpriteRenderer), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource)).AddComponent<mineScript>();
 			var g = m.gameObject;
-			Body(g, 1f, 2f);
-			Circle(g, 0.6f, true, "mineArcField", raycastable: true);
+			Body(g, 0f, 2f); // mineScript sets the gravity when a mine drops and turns the field on when it floats
+			Circle(g, 0.6f, true, "mineArcField", raycastable: true).enabled = false;
 			foreach (var name in new[] { "electricalSystem", "explodeSystem", "splashSystem", "splashSystem2" })
 				typeof(mineScript).GetField(name).SetValue(m, Obj(name, g.transform, typeof(ParticleSystem)));
 			m.sparks = Objs("sparks", 5, g.transform, typeof(ParticleSystem));

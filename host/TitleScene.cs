@@ -138,13 +138,13 @@ namespace Sharks
 			StorePanels(title, u);
 
 			title.RewardWindow = Obj("RewardWindow");
-			title.RewardWindow.transform.localScale = Vector3.zero;
 			Tweens(title.RewardWindow,
 				("OpenPanel", g => TweenScale.Begin(g, 0.15f, Vector3.one)),
 				("ClosePanel", g => TweenScale.Begin(g, 0.1f, Vector3.zero)));
 			title.rewardObject = Obj("rewardObject", title.RewardWindow.transform, typeof(SpriteRenderer));
 			title.rewardLabel = Obj("rewardLabel", title.RewardWindow.transform, typeof(EasyFontTextMesh));
 			title.rewardParticles = Obj("rewardParticles", title.RewardWindow.transform, typeof(ParticleSystem));
+			title.RewardWindow.transform.localScale = Vector3.zero; // closed, its children at scale 1
 			title.RewardImages = Sprites("RewardImages", 16);
 			title.achievementSprites = Sprites("achievementSprites", 26);
 			title.starSprites = Sprites("starSprites", 5);

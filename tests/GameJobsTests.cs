@@ -9,7 +9,7 @@ public class GameJobsTests : PlayTest
 		game = StartGame();
 		Quiet();
 		int teeth = Teeth;
-		var j = Hang(0);
+		var j = Hang(0, -0.7f);
 		LeapAt(j);
 		Assert.True(j.ate);
 		Assert.Equal(50, Score);
@@ -53,7 +53,11 @@ public class GameJobsTests : PlayTest
 		Do("wait 3");
 		Assert.True(airliner.al_boom.GetComponent<ParticleSystem>().isPlaying);
 		Assert.All(airliner.jumpers, g => Assert.True(g.activeSelf));
+		Assert.Equal(0f, game.airlinerObject.transform.position.x);
+		Assert.False(game.BiPlane.activeSelf || game.UFO.activeSelf);
+		float jumperY = airliner.jumpers[0].transform.position.y;
 		Do("wait 5");
+		Assert.True(airliner.jumpers[0].transform.position.y < jumperY);
 		Assert.True(game.IsPlaying());
 		Assert.Equal(Vector3.zero.y, game.mainCam.transform.position.y, 1);
 		Assert.NotNull(Find("chompObject"));

@@ -209,7 +209,8 @@ public class TitleJobsTests : GameTest
 		Do("click storeConfirmPurchaseButton", "wait 0.2");
 		Assert.Equal(250, Teeth);
 		Assert.Equal(3, CryptoPlayerPrefs.GetInt("pu_piranha"));
-		Assert.Equal("Piranha Swarm +3", Object("rewardLabel").GetComponent<EasyFontTextMesh>().Text);
+		Do("labels");
+		Assert.Contains("  rewardLabel: Piranha Swarm +3", log);
 		Assert.Equal("0|0|0|0|3|0|0|0", server.Answer("asnsTally2.php", new() { ["uid"] = PlayerPrefs.GetString("userID") }));
 		Assert.Equal("250", server.Answer("asnsTally.php", new() { ["uid"] = PlayerPrefs.GetString("userID") }));
 		Do("wait 3", "click StoreItemObjects[10]", "wait 0.2");
