@@ -10,11 +10,12 @@ public class GameJobsTests : PlayTest
 		Quiet();
 		int teeth = Teeth;
 		var j = Hang(0, -0.7f);
+		UnityEngine.Random.seed = 495; // its first 671 draws are all >= 0.01: AwardTooth's 1-in-100 skip cannot come
 		LeapAt(j);
 		Assert.True(j.ate);
 		Assert.Equal(50, Score);
 		Do("wait 0.3");
-		Assert.True(Teeth > teeth);
+		Assert.True(Teeth > teeth + 5); // First Bite's 5 and the tooth
 		Assert.Contains(Host.SceneObjects(), g => g.GetComponent<toothAwardScript>()?.IsReady() == false);
 		Assert.True(game.hungerBar.fillAmount > 0f);
 		Do("wait 1", "tap 3 -2", "wait 1");
@@ -124,17 +125,22 @@ public class GameJobsTests : PlayTest
 	{
 		game = StartGame();
 		Quiet();
-		game.DropPlaneBomb(new Vector3(2f, 2f, 0f));
+		Set(game, "gameLevel", 9);
+		Set(game, "jumpersNeeded", 0);
+		Do("wait 4");
+		game.UFO.SetActive(false);
+		var plane = game.BiPlane.GetComponent<PlaneScript>();
+		PlaneDrops(plane, "bomb", () => game.PlaneMines.Any(m => m.GetComponent<mineScript>().IsInUse()));
 		var mine = game.PlaneMines.First(m => m.GetComponent<mineScript>().IsInUse());
 		for (int i = 0; i < 300 && mine.transform.position.y > -2.2f; i++) Do("wait 0.02");
 		var shark = game.playerSharks[0].GetComponent<PlayerSharkScript>();
-		Do("wait 0.1", "tap 2 -2.2");
+		Do("wait 0.1", "tap " + F(mine.transform.position.x) + " -2.2");
 		Assert.False(shark.inUse);
 		Set(game, "pUp3", true);
-		Do("tap 2 -2.2");
+		Do("tap " + F(mine.transform.position.x) + " -2.2");
 		Assert.True(shark.inUse);
-		Do("wait 1");
-		game.DropPlaneDecoy(new Vector3(-2f, 2f, 0f));
+		for (int i = 0; i < 500 && mine.GetComponent<mineScript>().IsInUse(); i++) Do("wait 0.02");
+		PlaneDrops(plane, "decoy", () => game.PlaneDecoys.Any(d => d.GetComponent<decoyScript>().IsInUse()));
 		var decoy = game.PlaneDecoys.Select(d => d.GetComponent<decoyScript>()).First(d => d.IsInUse());
 		for (int i = 0; i < 300 && decoy.transform.position.y > -2.2f; i++) Do("wait 0.02");
 		Do("wait 0.1", "tap " + F(decoy.transform.position.x) + " -2.25", "wait 0.3");
@@ -142,6 +148,14 @@ public class GameJobsTests : PlayTest
 		Set(game, "pUp4", true);
 		Do("tap " + F(decoy.transform.position.x) + " -2.25", "wait 0.3");
 		Assert.False(decoy.IsInUse());
+	}
+
+	/// <summary>The biplane starts passes (as its delay would) until one carries that drop, and flies until it is dropped.</summary>
+	void PlaneDrops(PlaneScript plane, string drop, Func<bool> dropped)
+	{
+		for (int i = 0; i < 200 && Get<object>(plane, "dType").ToString() != drop; i++) plane.ResetPlane();
+		for (int i = 0; i < 600 && !dropped(); i++) Do("wait 0.02");
+		Assert.True(dropped());
 	}
 
 	[Fact]

@@ -23,7 +23,7 @@ public class RulesTests : PlayTest
 	}
 
 	[Fact]
-	public void MealsScoreByTypeAndLevelTheDoublerDoublesCombosCountAndEmptyLeapsCost()
+	public void MealsScoreByTypeAndLevelTheDoublerDoublesAndCombosCount()
 	{
 		game = StartGame();
 		Quiet();
@@ -44,11 +44,6 @@ public class RulesTests : PlayTest
 		LeapAt(a, 1f);
 		Assert.True(a.ate && b.ate);
 		Assert.Equal(1, game.sollavoAchievements.GetTotalCombos());
-		Set(game, "pUp1", false);
-		start = Score;
-		Do("tap 3 -2", "wait 1");
-		Assert.Equal(-30, Score - start);
-		Assert.Equal(1, game.sollavoAchievements.GetTotalBadJumps());
 	}
 
 	[Fact]

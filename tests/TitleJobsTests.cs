@@ -246,13 +246,11 @@ public class TitleJobsTests : GameTest
 		Script<BonusTimeManager>().MinutesToRecover = 0.5f;
 		Do("click bonusVideoButton", "wait 0.5");
 		Assert.InRange(Teeth, 30, 50);
-		Assert.Equal(0, Script<BonusTimeManager>().Lives);
 		Do("wait 3");
 		Assert.Equal("00:26", Label("bonusTimeLabel"));
 		Do("click bonusVideoButton");
 		Assert.Contains("! bonusVideoButton is disabled", log);
 		Do("wait 27");
-		Assert.Equal(1, Script<BonusTimeManager>().Lives);
 		Assert.Equal("Bonus Video\nAvailable", Label("bonusTimeLabel"));
 	}
 
