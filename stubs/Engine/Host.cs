@@ -315,7 +315,7 @@ namespace UnityEngine
 		public static void LogException(Exception e) => Host.Output("[exception] " + e);
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
