@@ -36,7 +36,7 @@ public static class helpers
 
 	public static string Md5Sum(string strToEncrypt)
 	{
-		byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
+		byte[] hashBytes = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(strToEncrypt));
 		StringBuilder hash = new StringBuilder();
 		foreach (byte b in hashBytes)
 		{

@@ -5,13 +5,14 @@ public class StarScript : MonoBehaviour
 	public bool isTitle = false;
 	bool alive = true;
 	float lifeTimer = 0f;
-	float lifeTime = helpers.RandomBetween(4f, 12f);
-	float twinkleSpeed = helpers.RandomBetween(1f, 4f);
+	float lifeTime;
+	float twinkleSpeed;
 	SpriteRenderer sr;
 
 	void Start()
 	{
 		sr = GetComponent<SpriteRenderer>();
+		ResetStar();
 	}
 
 	public bool IsAlive()

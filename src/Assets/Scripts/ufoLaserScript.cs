@@ -32,7 +32,6 @@ public class ufoLaserScript : MonoBehaviour
 
 	public void HitPlayer(Vector3 pos)
 	{
-		transform.position = pos;
 		Initialize();
 	}
 
