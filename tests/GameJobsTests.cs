@@ -130,8 +130,7 @@ public class GameJobsTests : PlayTest
 		Do("wait 4");
 		game.UFO.SetActive(false);
 		var plane = game.BiPlane.GetComponent<PlaneScript>();
-		PlaneDrops(plane, "bomb", () => game.PlaneMines.Any(m => m.GetComponent<mineScript>().IsInUse()));
-		var mine = game.PlaneMines.First(m => m.GetComponent<mineScript>().IsInUse());
+		var mine = PlaneDrops(plane, "bomb", () => game.PlaneMines.FirstOrDefault(m => m.GetComponent<mineScript>().IsInUse()));
 		for (int i = 0; i < 300 && mine.transform.position.y > -2.2f; i++) Do("wait 0.02");
 		var shark = game.playerSharks[0].GetComponent<PlayerSharkScript>();
 		Do("wait 0.1", "tap " + F(mine.transform.position.x) + " -2.2");
@@ -140,8 +139,7 @@ public class GameJobsTests : PlayTest
 		Do("tap " + F(mine.transform.position.x) + " -2.2");
 		Assert.True(shark.inUse);
 		for (int i = 0; i < 500 && mine.GetComponent<mineScript>().IsInUse(); i++) Do("wait 0.02");
-		PlaneDrops(plane, "decoy", () => game.PlaneDecoys.Any(d => d.GetComponent<decoyScript>().IsInUse()));
-		var decoy = game.PlaneDecoys.Select(d => d.GetComponent<decoyScript>()).First(d => d.IsInUse());
+		var decoy = PlaneDrops(plane, "decoy", () => game.PlaneDecoys.Select(d => d.GetComponent<decoyScript>()).FirstOrDefault(d => d.IsInUse()));
 		for (int i = 0; i < 300 && decoy.transform.position.y > -2.2f; i++) Do("wait 0.02");
 		Do("wait 0.1", "tap " + F(decoy.transform.position.x) + " -2.25", "wait 0.3");
 		Assert.True(decoy.IsInUse());
@@ -150,12 +148,12 @@ public class GameJobsTests : PlayTest
 		Assert.False(decoy.IsInUse());
 	}
 
-	/// <summary>The biplane starts passes (as its delay would) until one carries that drop, and flies until it is dropped.</summary>
-	void PlaneDrops(PlaneScript plane, string drop, Func<bool> dropped)
+	/// <summary>The biplane starts passes (as its delay would) until one carries that drop, and flies until it is dropped; returns what fell.</summary>
+	T PlaneDrops<T>(PlaneScript plane, string drop, Func<T> dropped) where T : class
 	{
 		for (int i = 0; i < 200 && Get<object>(plane, "dType").ToString() != drop; i++) plane.ResetPlane();
-		for (int i = 0; i < 600 && !dropped(); i++) Do("wait 0.02");
-		Assert.True(dropped());
+		for (int i = 0; i < 600 && dropped() == null; i++) Do("wait 0.02");
+		return Assert.IsAssignableFrom<T>(dropped());
 	}
 
 	[Fact]
