@@ -116,8 +116,18 @@ public class GameJobsTests : PlayTest
 		game.DropPlaneDecoy(new Vector3(2f, 2f, 0f));
 		var decoy = game.PlaneDecoys.First(d => d.GetComponent<decoyScript>().IsInUse());
 		for (int i = 0; i < 300 && decoy.transform.position.y > -2.2f; i++) Do("wait 0.02");
+		int teeth = Teeth;
+		var j = Hang(0, decoy.transform.position.x - 0.3f, -1f);
 		Do("wait 0.1", "tap " + F(decoy.transform.position.x + 0.7f) + " -2.7", "wait 0.5");
 		Assert.Equal("Infatuated", game.sharkIndicatorLabels[0].text);
+		Assert.False(decoy.GetComponent<Collider2D>().enabled);
+		Do("wait 2");
+		Assert.True(j.ate);
+		Assert.InRange(Teeth - teeth, 5, 6); // First Bite's 5 and at most one tooth
+		var veggie = Hang(15, -2f, -2f);
+		Set(veggie, "dest", -1.5f);
+		Do("wait 0.1");
+		Assert.Contains(Host.SceneObjects(), g => g.name.StartsWith("vegExplodePreFab"));
 	}
 
 	[Fact]
@@ -146,6 +156,9 @@ public class GameJobsTests : PlayTest
 		Set(game, "pUp4", true);
 		Do("tap " + F(decoy.transform.position.x) + " -2.25", "wait 0.3");
 		Assert.False(decoy.IsInUse());
+		Set(game, "gameLevel", 12);
+		var drops = Enumerable.Range(0, 300).Select(_ => { plane.ResetPlane(); return Get<object>(plane, "dType").ToString(); });
+		Assert.Contains("decoy", drops.ToList());
 	}
 
 	/// <summary>The biplane starts passes (as its delay would) until one carries that drop, and flies until it is dropped; returns what fell.</summary>

@@ -216,10 +216,16 @@ public class RulesTests : PlayTest
 	public void ServerErrorsAndNoInternetShowTheirTexts()
 	{
 		SignUp();
+		GiveTeeth(40);
+		server.Answer("asnsachud.php", new() { ["un"] = PlayerPrefs.GetString("userID"), ["tallies"] = "1|0|0|0|0|0|0|0|1|0|0|0|0" });
+		Host.LoadScene("title_scene");
+		Do("wait 0.3");
 		server.Dispose();
 		Host.LoadScene("title_scene");
 		Do("wait 0.3");
 		Assert.Equal("0 - Error during sync", Label("teethLabel"));
+		Assert.Equal(40, Teeth);
+		Assert.Contains(helpers.Achievements, a => a.AID == 1);
 		Do("click scoresButton", "wait 0.2", "click scoreSwap", "wait 0.2");
 		Assert.Equal(new[] { "Error", "Loading", "Scores..." }, Enumerable.Range(0, 3).Select(i => Object("globalscoreContainers[" + i + "]").Texts()[1]));
 		Application.internetReachability = NetworkReachability.NotReachable;

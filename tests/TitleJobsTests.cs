@@ -37,6 +37,9 @@ public class TitleJobsTests : GameTest
 		Do("click loginLaunchButton", "wait 0.3");
 		Assert.Equal("Welcome Back,\nSharky", Label("userLabel"));
 		Assert.Equal(id, PlayerPrefs.GetString("userID"));
+		using var busy = Replying("Server busy");
+		Do("click userLabel", "wait 0.2", "click newPlayerButton", "type nameEntryLabel Finny", "click createNewButton", "wait 0.3");
+		Assert.Equal("Errors connecting to the internet. Please try again later.", Label("syncErrorLabel"));
 	}
 
 	[Fact]
@@ -117,6 +120,11 @@ public class TitleJobsTests : GameTest
 		Host.LoadScene("title_scene");
 		Do("wait 0.2", "click playButton", "wait 2");
 		Assert.Equal(ads + 1, Advertisement.Shown);
+		Assert.Equal("gamePlay_scene", Host.SceneName);
+		Advertisement.Ready = false;
+		CryptoPlayerPrefs.SetInt("numLaunches", 2);
+		Host.LoadScene("title_scene");
+		Do("wait 0.2", "click playButton", "wait 2");
 		Assert.Equal("gamePlay_scene", Host.SceneName);
 	}
 

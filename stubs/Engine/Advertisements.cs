@@ -1,5 +1,6 @@
 // Stand-in for the Unity Ads service (UnityEngine.Advertisements: Advertisement, ShowOptions, ShowResult).
-// Not the ad service: no ad is fetched or shown; an ad is always ready and its show ends Finished at once.
+// Not the ad service: no ad is fetched or shown; an ad is ready unless a test's own call (Ready, visible to the
+// test project alone) says it is not, and its show ends Finished at once.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -15,8 +16,9 @@ namespace UnityEngine.Advertisements
 	{
 		/// <summary>How many ads have been shown in this run.</summary>
 		public static int Shown { get; private set; }
-		public static bool IsReady() => true;
-		public static bool IsReady(string placementId) => true;
+		internal static bool Ready = true;
+		public static bool IsReady() => Ready;
+		public static bool IsReady(string placementId) => Ready;
 		public static void Show(string placementId, ShowOptions options)
 		{
 			Shown++;

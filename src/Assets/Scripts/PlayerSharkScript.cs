@@ -184,6 +184,8 @@ public class PlayerSharkScript : MonoBehaviour {
 					}
 					if(curSharkFrame > maxSharkFrame && sharkInfatuated && !infatSet){
 						infatSet = true;
+						sharkJumping = false;
+						curSharkFrame = 0;
 						SetInfatuationImage();
 					}
 

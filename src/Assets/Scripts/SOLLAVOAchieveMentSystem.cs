@@ -75,7 +75,10 @@ public class SOLLAVOAchieveMentSystem : MonoBehaviour
 		{
 			Debug.LogError("Invalid Query - " + www.error);
 		}
-		process(www.error == null ? www.text : string.Empty);
+		else
+		{
+			process(www.text);
+		}
 	}
 
 	//AID[-]Name[-]Description[-]Requirements[-]AwardAmount[-]Group[-]Tally[-]Goal[-]Date[>>]...

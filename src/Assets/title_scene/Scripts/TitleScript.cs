@@ -1025,6 +1025,10 @@ public class TitleScript : MonoBehaviour {
         {
             Advertisement.Show(null, options);
         }
+        else
+        {
+            StartCoroutine(LaunchGame());
+        }
     }
     void HandleShowResult(ShowResult result)
     {
@@ -1801,7 +1805,7 @@ public class TitleScript : MonoBehaviour {
 			{
 				print("Sync successful");
 				
-				if(cr_post.text.Substring( 0, 7 ) == "success"){
+				if(cr_post.text.StartsWith("success")){
 				string[] items = cr_post.text.Split(new char[] {'-'});
 
 				
@@ -1822,6 +1826,8 @@ public class TitleScript : MonoBehaviour {
 				
 				PlayerPrefs.Save();
 				isSyncing = false;
+				} else {
+					syncError = "Error creating user: " + cr_post.text;
 				}
 			}
 			onlineProfileSaved = true;
@@ -1847,8 +1853,6 @@ public class TitleScript : MonoBehaviour {
 			storeTeethLabel.text = "0 - Error during sync";
 			isSyncing = false;
 			syncError = cr_post.error;
-			
-			CryptoPlayerPrefs.SetInt("teeth", 0);
 		}
 		else
 		{

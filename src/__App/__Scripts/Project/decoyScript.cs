@@ -171,6 +171,7 @@ public class decoyScript : MonoBehaviour
                         curState = DecoyState.floating;
                         transform.eulerAngles = new Vector3(0, 0, 0);
                         maxFloatTimer = 0f;
+                        GetComponent<Collider2D>().enabled = true;
                     }
 
                     break;
@@ -178,7 +179,6 @@ public class decoyScript : MonoBehaviour
                 case DecoyState.floating:
                     secondaryCollider.SetActive(true);
                     maxFloatTimer += Time.deltaTime;
-                    GetComponent<Collider2D>().enabled = true;
                     heartSystem.gameObject.SetActive(true);
                     floatCounter += 0.015f * floatDir;
                     if (floatCounter > 0.15f || floatCounter < -0.15f)

@@ -139,7 +139,7 @@ public class JumperScript : MonoBehaviour {
                 {
                     alive = false;
 
-                    if (headColor <= veggieJumper)
+                    if (headColor < veggieJumper)
                     {
                         PlaySplashAndCreateSwimmer(headColor);
 

@@ -138,7 +138,7 @@ public class PlaneScript : MonoBehaviour {
             {
                 dType = DropType.dynamite;
             }
-            else if (tmp < 33)
+            else if (tmp < 66)
             {
                 dType = DropType.decoy;
             }
