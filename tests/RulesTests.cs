@@ -5,7 +5,7 @@ using UnityEngine.Advertisements;
 public class RulesTests : PlayTest
 {
 	[Theory]
-	[InlineData(1, new[] { 0, 1, 2, 3, 4, 5, 6, 7 }, 7)]
+	[InlineData(1, new[] { 0, 1, 2 }, 2)]
 	[InlineData(4, new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 15 }, 15)]
 	[InlineData(6, new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 15, 16 }, 16)]
 	[InlineData(7, new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 15, 16 }, 11)]

@@ -772,7 +772,7 @@ public class gamePlayScript : MonoBehaviour {
 	
 	private void PlayMenuSelect()
 	{
-		PlayAudioClip(menuCancel, centerPan);		
+		PlayAudioClip(menuSelect, centerPan);		
 	}
 	
 	private void PlayMenuCancel()
@@ -1406,9 +1406,9 @@ public class gamePlayScript : MonoBehaviour {
 		
 		if (raining && rainTimer > 1.25f)
 		{
+			bool pl = false;
 			for (int i=0; i<50; i++)
 			{
-				bool pl = false;
 				if (Ripples[i].GetComponent<RippleScript>().inUse == false && pl == false)
 				{
 					pl = true;
@@ -1952,7 +1952,10 @@ public class gamePlayScript : MonoBehaviour {
 				selAward = i;
 			}
 		}
-		StopX[selAward].GetComponent<stopXScript>().Display(pos);
+		if (selAward != -1)
+		{
+			StopX[selAward].GetComponent<stopXScript>().Display(pos);
+		}
 	}
 	
 	public void DropPlaneBomb(Vector3 pos)

@@ -124,7 +124,7 @@ public class ufoScript : MonoBehaviour {
                 }
             }
 
-            float horz = transform.position.normalized.x;
+            float horz = ((Vector2)transform.position).normalized.x;
             GetComponent<AudioSource>().panStereo = horz;
 
             if ((transform.position.x > 7 && ufoDir == 1)|| (transform.position.x < -7 && ufoDir == -1)){

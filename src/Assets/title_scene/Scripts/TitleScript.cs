@@ -1668,7 +1668,7 @@ public class TitleScript : MonoBehaviour {
 		PlayMenuClick();
 		PlayerPrefs.DeleteKey("userID");
 		PlayerPrefs.DeleteKey("userName");
-		PlayerPrefs.DeleteKey("accountPass");
+		PlayerPrefs.DeleteKey("userPass");
 		
 		gameSettingsObject.userID = "-1";
 		gameSettingsObject.userName = string.Empty;
@@ -2408,7 +2408,7 @@ public class TitleScript : MonoBehaviour {
 			TweenAlpha.Begin(buttonPanel.gameObject, 0.125f, 0f);
 			TweenVolume.Begin(bgMusic.gameObject, 0.2f, 0f);
 			yield return new WaitForSeconds(0.2f);
-			DisableButtonPanel();
+			StartCoroutine(DisableButtonPanel());
 			loadingLabel.SetActive(true);
 			yield return new WaitForSeconds(0.15f);
 			playLoadingAnim = true;
@@ -2457,7 +2457,7 @@ public class TitleScript : MonoBehaviour {
 	
 	//bonus timer stuff
 	void OnBonusVideoButton(GameObject g){
-		if(BonusTimeManager.Lives > 0){
+		if(BonusTimeManager.Lives > 0 && Advertisement.IsReady("rewardedVideo")){
 			PlayMenuClick();
 			BonusTimeManager.ConsumeLife();
 			ShowBonusVideoAd();
@@ -2532,8 +2532,8 @@ public class TitleScript : MonoBehaviour {
 		}
 		
 		if(raining && rainTimer > 0.35f){
+			bool foundOne = false;
 			for(int x = 0; x < 50; x++){
-				bool foundOne = false;
 				if(!Ripples[x].GetComponent<RippleScript>().inUse && !foundOne){
 					foundOne = true;
 					Ripples[x].GetComponent<RippleScript>().Enable();

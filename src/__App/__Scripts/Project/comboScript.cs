@@ -36,6 +36,7 @@ public class comboScript : MonoBehaviour
                 UpAlpha = 1f;
                 UpScale = 5f;
                 UpRotMult = 1;
+                inUse = false;
                 gameObject.SetActive(false);
             }
         }
@@ -45,6 +46,7 @@ public class comboScript : MonoBehaviour
     }
 	public void Play()
     {
+        inUse = true;
         gameObject.SetActive(true);
     }
 }

@@ -346,7 +346,7 @@ public class JumperScript : MonoBehaviour {
         {
             headColor = (int)helpers.RandomBetween(0, 3);
         }
-        if (gpcScript.GetGameLevel() < 4)
+        else if (gpcScript.GetGameLevel() < 4)
         {
             headColor = (int)helpers.RandomBetween(0, crew - 0.01f);
         
