@@ -1,7 +1,4 @@
 using System.Globalization;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using Sharks;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -54,29 +51,6 @@ public abstract class GameTest : IDisposable
 	protected void SignUp(string name = "Sharky")
 	{
 		Do("click playButton", "wait 0.2", "type nameEntryLabel " + name, "click createNewButton", "wait 0.3", "click loginLaunchButton", "wait 0.3");
-	}
-
-	/// <summary>Sends the game's requests to a server that answers every page with that text, until it is disposed.</summary>
-	protected static TcpListener Replying(string text)
-	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		_ = Task.Run(async () =>
-		{
-			while (true)
-			{
-				using var client = await listener.AcceptTcpClientAsync();
-				using var stream = client.GetStream();
-				var reader = new StreamReader(stream, Encoding.ASCII);
-				int length = 0;
-				for (string line; (line = reader.ReadLine()) != string.Empty;)
-					if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(line.Substring(15));
-				reader.ReadBlock(new char[length], 0, length);
-				stream.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Length: {text.Length}\r\nConnection: close\r\n\r\n{text}"));
-			}
-		});
-		WWW.Proxy = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-		return listener;
 	}
 
 	protected void GiveTeeth(int teeth)

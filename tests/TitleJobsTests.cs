@@ -37,7 +37,7 @@ public class TitleJobsTests : GameTest
 		Do("click loginLaunchButton", "wait 0.3");
 		Assert.Equal("Welcome Back,\nSharky", Label("userLabel"));
 		Assert.Equal(id, PlayerPrefs.GetString("userID"));
-		using var busy = Replying("Server busy");
+		server.FixedReply = "Server busy";
 		Do("click userLabel", "wait 0.2", "click newPlayerButton", "type nameEntryLabel Finny", "click createNewButton", "wait 0.3");
 		Assert.Equal("Errors connecting to the internet. Please try again later.", Label("syncErrorLabel"));
 	}

@@ -1,12 +1,17 @@
 // Stand-in for the game's web server (the hosts scores.example and appmgr.studio.example that the scripts
 // post to). Not the real server: a small HTTP server on 127.0.0.1 that answers the scripts' forms, keeping its
 // state in a JSON file. The game reaches it as an HTTP proxy (WWW.Proxy / SHARKS_SERVER, or http_proxy), so
-// the URLs in src/ stay as they are. Key fields are placeholders in src/ and are not checked.
+// the URLs in src/ stay as they are. Key fields are placeholders in src/ and are not checked. Only a test's own
+// call (FixedReply, visible to the test project alone) makes it answer every page with one text, as a failing
+// server might.
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+
+[assembly: InternalsVisibleTo("Tests")]
 
 public sealed class GameServer : IDisposable
 {
@@ -44,6 +49,7 @@ public sealed class GameServer : IDisposable
 	readonly List<Achievement> achievements;
 	readonly object gate = new object();
 	State state;
+	internal string FixedReply;
 
 	public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
@@ -100,7 +106,7 @@ public sealed class GameServer : IDisposable
 				}
 				string page = target.Split('?')[0];
 				page = page.Substring(page.LastIndexOf('/') + 1);
-				string answer = Answer(page, ParseForm(Encoding.UTF8.GetString(body)));
+				string answer = FixedReply ?? Answer(page, ParseForm(Encoding.UTF8.GetString(body)));
 				byte[] payload = Encoding.UTF8.GetBytes(answer ?? "Not Found");
 				string status = answer == null ? "404 Not Found" : "200 OK";
 				var reply = Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {payload.Length}\r\nConnection: close\r\n\r\n");
