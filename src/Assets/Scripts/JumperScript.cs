@@ -95,13 +95,13 @@ public class JumperScript : MonoBehaviour {
 
     void Start()
     {
-        gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+        gpcScript = FindObjectOfType<gamePlayScript>();
 
         shadow = Instantiate(shadowPreFab) ;
         shadowSR = shadow.GetComponent<SpriteRenderer>();
         shadow.transform.parent = gpcScript.miscParentObject.transform;
 
-        swimmer = Instantiate(swimmerPreFab) as GameObject;
+        swimmer = Instantiate(swimmerPreFab);
         swimmerHeadSR = swimmer.transform.GetChild(1).GetComponent<SpriteRenderer>();
         swimmer.transform.parent = gpcScript.miscParentObject.transform;
         swimmer.SetActive(false);

@@ -72,7 +72,7 @@ public class PlayerSharkScript : MonoBehaviour {
 	void Start () {
 		indigestionEffect.GetComponent<ParticleSystem>().enableEmission = false;
 		sharkInfatuatedObject.SetActive(false);
-		gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+		gpcScript = FindObjectOfType<gamePlayScript>();
 		sr = gameObject.GetComponent<SpriteRenderer>();
 		boundingSphere = transform.GetComponent<CircleCollider2D>();
 		boundingSphereCenter[0] = new Vector2(-0.4f, 0.2f);
@@ -154,7 +154,7 @@ public class PlayerSharkScript : MonoBehaviour {
 					
 					//check if we have jumper and play jumper noise and spawn water splash, end shark anim
 					if(curSharkFrame == veggieJumper && endSplashPlayed == false){
-						GameObject newSplash1 = Instantiate(sharkSplash) as GameObject;
+						GameObject newSplash1 = Instantiate(sharkSplash);
 						if(!mutated){
 							newSplash1.transform.position = sharkPosition + new Vector3(sharkDir * 1.5f, -0.15f, 0);
 						}
@@ -276,7 +276,7 @@ public class PlayerSharkScript : MonoBehaviour {
 			}
 
 			if(sharkExploded && curSharkFrame == frameBeforeExplode){
-				sharkExplode = Instantiate(sharkExplosionSystem) as GameObject;
+				sharkExplode = Instantiate(sharkExplosionSystem);
 				Vector3 explosionPosition = transform.position + new Vector3(boundingSphereCenter[curSharkFrame].x * (-1 * sharkDir), boundingSphereCenter[curSharkFrame].y, 0);
 				sharkExplode.transform.position = explosionPosition;
                 gpcScript.PlayKaboom(explosionPosition);
@@ -327,7 +327,7 @@ public class PlayerSharkScript : MonoBehaviour {
 
 			if(curPos.y < originalJumpPos.y + 0.45f && endSplashPlayed == false){
 				endSplashPlayed = true;
-				GameObject newSplash2 = Instantiate(sharkSplash) as GameObject;
+				GameObject newSplash2 = Instantiate(sharkSplash);
 				newSplash2.transform.position = transform.position + new Vector3(0, -0.6f, 0);
 				gpcScript.PlayLandingSplash();
 			}
@@ -367,7 +367,7 @@ public class PlayerSharkScript : MonoBehaviour {
 
 	float GetDownTime(float min, float max){
 		float timer = helpers.RandomBetween(min, max);
-		float levSlow = (float)gpcScript.GetGameLevel() / 10.0f;		
+		float levSlow = gpcScript.GetGameLevel() / 10.0f;		
 		levSlow = Mathf.Clamp(levSlow, 0.25f, 4.0f);
 		timer += levSlow;
 		return timer;

@@ -131,7 +131,7 @@ public class SOLLAVOAchieveMentSystem : MonoBehaviour
 				helpers.Achievements.Add(new SOLLAVOAchievement { AID = a.AID, Name = a.Name, Description = a.Description,
 					Requirements = a.Requirements, AwardAmount = a.AwardAmount, ActiveIcon = a.ActiveIcon,
 					InactiveIcon = a.InactiveIcon, Tally = a.Tally, Goal = a.Goal, Date = DateTime.Now.ToString("yyyy-MM-dd") });
-				gamePlayScript gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+				gamePlayScript gpcScript = FindObjectOfType<gamePlayScript>();
 				if (gpcScript != null)
 				{
 					gpcScript.AwardAchievement(a.AID);

@@ -44,11 +44,11 @@ public class StarScript : MonoBehaviour
 			alive = false;
 			if (isTitle)
 			{
-				(FindObjectOfType(typeof(TitleScript)) as TitleScript).RemoveAStar();
+				FindObjectOfType<TitleScript>().RemoveAStar();
 			}
 			else
 			{
-				(FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript).RemoveAStar();
+				FindObjectOfType<gamePlayScript>().RemoveAStar();
 			}
 		}
 	}

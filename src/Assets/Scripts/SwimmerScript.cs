@@ -22,7 +22,7 @@ public class SwimmerScript : MonoBehaviour
 
     void Start()
     {
-        gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+        gpcScript = FindObjectOfType<gamePlayScript>();
         swimmerBodySR = transform.GetChild(0).GetComponent<SpriteRenderer>();
 
         frameDelay = 0.125f;
@@ -41,7 +41,7 @@ public class SwimmerScript : MonoBehaviour
             transform.eulerAngles = new Vector3(0f, 0f, Mathf.Atan2(-transform.position.y, -transform.position.x) * Mathf.Rad2Deg - 90);
 
 
-            Vector2 destroy = (Vector2)(new Vector3(0, -0.95f, 0) - transform.position).normalized;
+            Vector2 destroy = (new Vector3(0, -0.95f, 0) - transform.position).normalized;
             this.GetComponent<Rigidbody2D>().AddForce(destroy * 8);
 
         }
@@ -55,7 +55,7 @@ public class SwimmerScript : MonoBehaviour
         if (SwimmerAlive)
         {
 
-            dist = Vector2.Distance((Vector2)transform.position, new Vector2(0, -1));
+            dist = Vector2.Distance(transform.position, new Vector2(0, -1));
 
             if (dist < 0.265f && SwimmerAlive)
             {

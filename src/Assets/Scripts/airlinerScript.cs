@@ -17,7 +17,7 @@ public class airlinerScript : MonoBehaviour
 
 	void Start ()
 	{
-        gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+        gpcScript = FindObjectOfType<gamePlayScript>();
         foreach (GameObject g in jumpers)
 		{
 			TweenAlpha.Begin(g,0,0);

@@ -8,7 +8,7 @@ public class comboScript : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-        gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+        gpcScript = FindObjectOfType<gamePlayScript>();
 	}
 	public bool IsInUse()
 	{

@@ -38,7 +38,7 @@ public class decoyScript : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+        gpcScript = FindObjectOfType<gamePlayScript>();
         isAlive = false;
         sr = GetComponent<SpriteRenderer>();
         transform.position = idlePos;

@@ -343,7 +343,7 @@ public class gamePlayScript : MonoBehaviour {
 		}
 		else
 		{
-			gameSettingsObject = (GameSettings)GameSettingsGO.GetComponent(typeof(GameSettings));
+			gameSettingsObject = GameSettingsGO.GetComponent<GameSettings>();
 		}
 	}
 	// Use this for initialization
@@ -420,7 +420,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		#region achievements stuff
 
-		sollavoAchievements = FindObjectOfType(typeof(SOLLAVOAchieveMentSystem)) as SOLLAVOAchieveMentSystem;
+		sollavoAchievements = FindObjectOfType<SOLLAVOAchieveMentSystem>();
 		if (helpers.Achievements.Count <= 0)
 		{
 			string userId = PlayerPrefs.GetString("userID");
@@ -437,7 +437,7 @@ public class gamePlayScript : MonoBehaviour {
 		#region instantiate mines
 		for (int i=0; i<3; i++)
 		{
-			GameObject tmp = Instantiate(minePrefab) as GameObject;
+			GameObject tmp = Instantiate(minePrefab);
 			tmp.transform.parent = miscParentObject.transform;
             Vector3 tmpPos = tmp.transform.position;
 			tmpPos.x = -15.0f;
@@ -447,7 +447,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		for (int i=0; i<10; i++)
 		{
-			GameObject tmp = Instantiate(dynPreFab) as GameObject;
+			GameObject tmp = Instantiate(dynPreFab);
 			tmp.transform.parent = miscParentObject.transform;
             Vector3 tmpPos = tmp.transform.position;
 			tmpPos.x = -15.0f;
@@ -457,7 +457,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		for (int i=0; i<20; i++)
 		{
-			GameObject tmp = Instantiate(ToothAwardFab) as GameObject;
+			GameObject tmp = Instantiate(ToothAwardFab);
 			tmp.transform.parent = miscParentObject.transform;
             Vector3 tmpPos = tmp.transform.position;
 			tmpPos.x = -15.0f;
@@ -467,7 +467,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		for (int i=0; i<10; i++)
 		{
-			GameObject tmp = Instantiate(StopXPreFab) as GameObject;
+			GameObject tmp = Instantiate(StopXPreFab);
 			tmp.transform.parent = miscParentObject.transform;
             Vector3 tmpPos = tmp.transform.position;
 			tmpPos.x = -15.0f;
@@ -477,7 +477,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		for (int i=0; i<5; i++)
 		{
-			GameObject tmp = Instantiate(decoyPreFab) as GameObject;		
+			GameObject tmp = Instantiate(decoyPreFab);		
             Vector3 tmpPos = tmp.transform.position;
 			tmpPos.x = -15.0f;
 			tmp.transform.position = tmpPos;
@@ -510,7 +510,7 @@ public class gamePlayScript : MonoBehaviour {
 		#region init stars
 		for (int i=0; i<80; i++)
 		{
-			GameObject tmp = Instantiate(starPreFab) as GameObject;
+			GameObject tmp = Instantiate(starPreFab);
 			tmp.GetComponent<SpriteRenderer>().sprite = starSprites[(int)helpers.RandomBetween(0.0f, starSprites.Length-1)];
 			tmp.transform.position = new Vector3(helpers.RandomBetween(-6.7f, 6.7f),helpers.RandomBetween(-0.5f, 3.7f), 4.5f+0.05f);
 			tmp.transform.parent = miscParentObject.transform;
@@ -524,7 +524,7 @@ public class gamePlayScript : MonoBehaviour {
 
 		for (int i=0; i<100; i++)
 		{
-			GameObject tmp = Instantiate(jumperPreFab) as GameObject;
+			GameObject tmp = Instantiate(jumperPreFab);
 			tmp.transform.parent = miscParentObject.transform;
 			JumperFabs[i] = tmp;
 		}
@@ -534,7 +534,7 @@ public class gamePlayScript : MonoBehaviour {
 		#region Ripples
 		for (int i=0; i<50; i++)
 		{
-			GameObject tmp = Instantiate(ripplePreFab) as GameObject;
+			GameObject tmp = Instantiate(ripplePreFab);
 			tmp.transform.parent = miscParentObject.transform;
 			Ripples[i] = tmp;
 		}
@@ -560,7 +560,7 @@ public class gamePlayScript : MonoBehaviour {
 		#region init player sharks
 		for (int i=0; i<3; i++)
 		{
-			GameObject shark = Instantiate(playerSharkPrefab) as GameObject;
+			GameObject shark = Instantiate(playerSharkPrefab);
 			shark.GetComponent<PlayerSharkScript>().inUse = false;
 			playerSharks[i] = shark;
 		}
@@ -838,7 +838,7 @@ public class gamePlayScript : MonoBehaviour {
 	
 	IEnumerator KillIslandGuys()
 	{
-		GameObject tmp = Instantiate(nukePrefab) as GameObject;
+		GameObject tmp = Instantiate(nukePrefab);
 		tmp.transform.position = new Vector3(0f, -0.6f, -4f);
 		yield return new WaitForSeconds(0.25f);
 		foreach (GameObject g in islandGuys)
@@ -867,7 +867,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		for (int i = 0; i<65; i++)
 		{			
-			GameObject tmp = Instantiate(piranhaFab) as GameObject;
+			GameObject tmp = Instantiate(piranhaFab);
 			float x = helpers.RandomBetween(0.0f, 5.5f) * dir;
 			float y = helpers.RandomBetween(-1.3f, -3.0f);
 			tmp.transform.position = new Vector3(x, y, 0f);
@@ -904,12 +904,12 @@ public class gamePlayScript : MonoBehaviour {
 	IEnumerator PiranhaSplatter(Vector3 position)
 	{
 		position.z = -10f;
-		GameObject tmp = Instantiate(bloodSplatterFab) as GameObject;
+		GameObject tmp = Instantiate(bloodSplatterFab);
 		tmp.transform.position = position + new Vector3(0.05f, 0f, 0f);
-		GameObject tmp2 = Instantiate(bloodSplatterFab) as GameObject;
+		GameObject tmp2 = Instantiate(bloodSplatterFab);
 		tmp2.transform.position = position + new Vector3(-0.05f, 0f, 0f);
 		yield return new WaitForSeconds(0.1f);
-		GameObject tmp3 = Instantiate(bloodSplatterAddFab) as GameObject;
+		GameObject tmp3 = Instantiate(bloodSplatterAddFab);
 		tmp3.transform.position = position;
 	}
 	
@@ -1862,7 +1862,7 @@ public class gamePlayScript : MonoBehaviour {
 		}
 		else
 		{			
-			GameObject tmpDebris = Instantiate(CageDebrisSystem) as GameObject;
+			GameObject tmpDebris = Instantiate(CageDebrisSystem);
 			tmpDebris.transform.position = cagePos;
 			int index = (int)helpers.RandomBetween(0.0f, 100.0f);
 			if (index < 50)
@@ -1878,7 +1878,7 @@ public class gamePlayScript : MonoBehaviour {
 	
 	private void AddToHungerBar()
 	{
-		float to = (float)(baseJumpers + gameLevel);
+		float to = baseJumpers + gameLevel;
 		if (gameLevel == 1)
 		{
 			to = 3;
@@ -2063,7 +2063,7 @@ public class gamePlayScript : MonoBehaviour {
 				SharkJumpAudioSource.GetComponent<AudioSource>().pitch = 1.0f;				
 				SharkJumpAudioSource.GetComponent<AudioSource>().PlayOneShot(sharkUpSplash);
 			}
-			GameObject tmpJS = Instantiate(sharkJumpSplash) as GameObject;
+			GameObject tmpJS = Instantiate(sharkJumpSplash);
 			int splashDir = playerSharks[selShark].GetComponent<PlayerSharkScript>().GetSharkDir();
 			tmpJS.transform.position = pos;
 		}
@@ -2168,7 +2168,7 @@ public class gamePlayScript : MonoBehaviour {
 		{
 			sc *= 2;
 		}
-		GameObject scObj = Instantiate(ScoreBubblePrefab) as GameObject;
+		GameObject scObj = Instantiate(ScoreBubblePrefab);
 		scObj.GetComponent<ScoreBubbleScript>().SetScoreBubble(sc, pos);
 		score += sc;
 		if (score < 0)
@@ -2224,7 +2224,7 @@ public class gamePlayScript : MonoBehaviour {
 	public IEnumerator DoFireworks()
 	{
 		int fw = (int)helpers.RandomBetween(0.0f, 11.0f);
-		GameObject tempFirework = Instantiate(fireWorksPrefabs[fw]) as GameObject;
+		GameObject tempFirework = Instantiate(fireWorksPrefabs[fw]);
 		tempFirework.transform.position = GetFireWorkPosition();
 		if (!gameSettingsObject.fxMuted)
 		{
@@ -2234,7 +2234,7 @@ public class gamePlayScript : MonoBehaviour {
 		}
 		yield return new WaitForSeconds(0.45f);
 		fw = (int)helpers.RandomBetween(0.0f, 11.0f);
-		GameObject tempFirework1 = Instantiate(fireWorksPrefabs[fw]) as GameObject;
+		GameObject tempFirework1 = Instantiate(fireWorksPrefabs[fw]);
 		tempFirework1.transform.position = GetFireWorkPosition();
 		if (!gameSettingsObject.fxMuted)
 		{
@@ -2244,7 +2244,7 @@ public class gamePlayScript : MonoBehaviour {
 		}
 		yield return new WaitForSeconds(0.25f);
 		fw = (int)helpers.RandomBetween(0.0f, 11.0f);
-		GameObject tempFirework2 = Instantiate(fireWorksPrefabs[fw]) as GameObject;
+		GameObject tempFirework2 = Instantiate(fireWorksPrefabs[fw]);
 		tempFirework2.transform.position = GetFireWorkPosition();
 		if (!gameSettingsObject.fxMuted)
 		{

@@ -16,7 +16,7 @@ public class levelUpScript : MonoBehaviour
 #region start_loop
 	void Start()
 	{
-		gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+		gpcScript = FindObjectOfType<gamePlayScript>();
 	}
 #endregion
 	

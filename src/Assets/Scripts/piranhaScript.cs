@@ -28,7 +28,7 @@ public class piranhaScript : MonoBehaviour {
 		
 		Vector3 origPos = transform.position;
 		
-		GameObject tmp = (GameObject)Instantiate(splash);
+		GameObject tmp = Instantiate(splash);
 		tmp.transform.position = transform.position;		
 	
 		yield return new WaitForSeconds(0.1f);
@@ -46,7 +46,7 @@ public class piranhaScript : MonoBehaviour {
 		
 			
 		yield return new WaitForSeconds(0.125f);
-		GameObject tmp2 = (GameObject)Instantiate(splash);
+		GameObject tmp2 = Instantiate(splash);
 		tmp2.transform.position = origPos;	
 		
 		

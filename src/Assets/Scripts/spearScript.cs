@@ -7,7 +7,7 @@ public class spearScript : MonoBehaviour
 
 	void Awake()
 	{
-		gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+		gpcScript = FindObjectOfType<gamePlayScript>();
 	}
 
 	public void SetDirection(int dir)

@@ -35,11 +35,11 @@ public class ufoScript : MonoBehaviour {
     void Start() {
         maxFrames = ufoSprites.Length - 1;
         for (int i = 0; i < maxLasers; i++){
-            GameObject g = (GameObject)Instantiate(laserPrefab);
+            GameObject g = Instantiate(laserPrefab);
             g.GetComponent<ufoLaserScript>().Initialize();
             lasers[i] = g;
         }
-        gpcScript = FindObjectOfType(typeof(gamePlayScript)) as gamePlayScript;
+        gpcScript = FindObjectOfType<gamePlayScript>();
         ResetUFO();
     }
     void ResetUFO(){

@@ -419,15 +419,15 @@ public class TitleScript : MonoBehaviour {
 		
 		UIEventListener.Get(TestButton).onClick += OnTestButton;
 		
-		globalAdManager =  FindObjectOfType(typeof(GlobalAdMgr)) as GlobalAdMgr;
+		globalAdManager =  FindObjectOfType<GlobalAdMgr>();
 		
-		sollavoAchievements =  FindObjectOfType(typeof(SOLLAVOAchieveMentSystem)) as SOLLAVOAchieveMentSystem;
+		sollavoAchievements =  FindObjectOfType<SOLLAVOAchieveMentSystem>();
 		
 		Water1 = new WaterPos(new Vector3(-0.15f, -2.6f, 4.5f), 0.075f, 1);
 		Water2 = new WaterPos(new Vector3(0.15f, -2.6f, 4.25f), 0.15f, -1);
 
 		for(int x = 0; x < 50; x++){
-			GameObject tmp = Instantiate(starPreFab) as GameObject;
+			GameObject tmp = Instantiate(starPreFab);
 			tmp.GetComponent<SpriteRenderer>().sprite = starSprites[(int)helpers.RandomBetween(0, (starSprites.Length - 1))];
 			tmp.transform.position = new Vector3(helpers.RandomBetween(-6.7f, 6.7f), helpers.RandomBetween(-0.5f, 3.7f), 3.75f);
 			tmp.transform.parent = miscParentObject.transform;
@@ -437,7 +437,7 @@ public class TitleScript : MonoBehaviour {
 			totalStars++;
 		}
 		for(int x = 0; x < 50; x++){
-			GameObject tmp = Instantiate(ripplePreFab) as GameObject;
+			GameObject tmp = Instantiate(ripplePreFab);
 			tmp.transform.parent = miscParentObject.transform;
 			Ripples[x] = tmp;
 		}
@@ -3054,7 +3054,7 @@ public class TitleScript : MonoBehaviour {
 						int wid = 0;
 						Vector3 pos = new Vector3(0f, 340f, 0f);
 						foreach(SOLLAVOAchievement a  in helpers.Achievements){
-							UIWidget w = Instantiate(achievementContainers[wid]) as UIWidget;
+							UIWidget w = Instantiate(achievementContainers[wid]);
 							w.transform.parent = achievementScrollView.transform;
 							w.gameObject.transform.localPosition = pos;
 							w.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -3082,7 +3082,7 @@ public class TitleScript : MonoBehaviour {
 						int wid = 0;
 						Vector3 pos = new Vector3(0f, 340f, 0f);
 						foreach(SOLLAVOAchievement a  in helpers.AllAchievements){
-							UIWidget w = Instantiate(achievementContainers[wid]) as UIWidget;
+							UIWidget w = Instantiate(achievementContainers[wid]);
 							w.transform.parent = achievementScrollView.transform;
 							w.gameObject.transform.localPosition = pos;
 							w.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -13,7 +13,7 @@ public class storeItem : MonoBehaviour
 
 	void Awake()
 	{
-		titleScript = FindObjectOfType(typeof(TitleScript)) as TitleScript;
+		titleScript = FindObjectOfType<TitleScript>();
 		UIEventListener.Get(gameObject).onClick += OnItemClick;
 		if (infoButton != null)
 		{
