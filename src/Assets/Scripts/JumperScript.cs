@@ -359,7 +359,7 @@ public class JumperScript : MonoBehaviour {
             }
             else
             {
-                headColor = 15;
+                headColor = veggieJumper;
             }
         }
         else if (gpcScript.GetGameLevel() < 7)
@@ -371,10 +371,10 @@ public class JumperScript : MonoBehaviour {
             else
             {
                 r = (int)helpers.RandomBetween(0, 100);
-                headColor = (int)15;
+                headColor = veggieJumper;
                 if (r > 50)
                 {
-                    headColor = (int)16;
+                    headColor = dynamiteJumper;
                 }
             }
         }
@@ -389,16 +389,16 @@ public class JumperScript : MonoBehaviour {
                 }
                 else
                 {
-                    headColor = (int)helpers.RandomBetween(9, medic - 0.01f);
+                    headColor = (int)helpers.RandomBetween(star1, medic - 0.01f);
                 }
             }
             else
             {
                 r = (int)helpers.RandomBetween(0, 100);
-                headColor = (int)15;
+                headColor = veggieJumper;
                 if (r > 50)
                 {
-                    headColor = (int)16;
+                    headColor = dynamiteJumper;
                 }
             }
         }
@@ -416,7 +416,7 @@ public class JumperScript : MonoBehaviour {
                     r = (int)helpers.RandomBetween(0, 100);
                     if (r < 60)
                     {
-                        headColor = (int)helpers.RandomBetween(9, medic - 0.01f);
+                        headColor = (int)helpers.RandomBetween(star1, medic - 0.01f);
                     }
                     else
                     {
@@ -429,13 +429,13 @@ public class JumperScript : MonoBehaviour {
                 r = (int)helpers.RandomBetween(0, 100);
                 if (r < 40)
                 {
-                    headColor = (int)15;
+                    headColor = veggieJumper;
                 }
                 else
                 {
                     if (r < 80)
                     {
-                        headColor = (int)16;
+                        headColor = dynamiteJumper;
                     }
                     else
                     {
@@ -458,7 +458,7 @@ public class JumperScript : MonoBehaviour {
                     r = (int)helpers.RandomBetween(0, 100);
                     if (r < 33)
                     {
-                        headColor = (int)helpers.RandomBetween(9, medic - 0.01f);
+                        headColor = (int)helpers.RandomBetween(star1, medic - 0.01f);
                     }
                     else if (r < 55)
                     {
@@ -475,13 +475,13 @@ public class JumperScript : MonoBehaviour {
                 r = (int)helpers.RandomBetween(0, 100);
                 if (r < 33)
                 {
-                    headColor = (int)15;
+                    headColor = veggieJumper;
                 }
                 else
                 {
                     if (r < 66)
                     {
-                        headColor = (int)16;
+                        headColor = dynamiteJumper;
                     }
                     else
                     {
@@ -497,11 +497,11 @@ public class JumperScript : MonoBehaviour {
                 r = (int)helpers.RandomBetween(0, 100);
                 if (r < 33)
                 {
-                    headColor = (int)15;
+                    headColor = veggieJumper;
                 }
                 else if (r < 66)
                 {
-                    headColor = (int)16;
+                    headColor = dynamiteJumper;
                 }
                 else
                 {
@@ -524,11 +524,11 @@ public class JumperScript : MonoBehaviour {
                 r = (int)helpers.RandomBetween(0, 100);
                 if (r < 33)
                 {
-                    headColor = (int)15;
+                    headColor = veggieJumper;
                 }
                 else if (r < 66)
                 {
-                    headColor = (int)16;
+                    headColor = dynamiteJumper;
                 }
                 else
                 {

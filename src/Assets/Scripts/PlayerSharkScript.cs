@@ -85,13 +85,13 @@ public class PlayerSharkScript : MonoBehaviour {
 		boundingSphereCenter[7] = new Vector2(-1.15f, 2.15f);
 		boundingSphereCenter[8] = new Vector2(-1.35f, 2.15f);
 		boundingSphereCenter[9] = new Vector2(-1.45f, 2.05f);
-		boundingSphereCenter[star2] = new Vector2(-1.65f, 2.05f);
-		boundingSphereCenter[star3] = new Vector2(-1.75f, 2f);
-		boundingSphereCenter[medic] = new Vector2(-1.85f, 1.9f);
-		boundingSphereCenter[priest] = new Vector2(-2f, 1.75f);
-		boundingSphereCenter[harpooner] = new Vector2(-2.1f, 1.45f);
-		boundingSphereCenter[veggieJumper] = new Vector2(-2.1f, 1.25f);
-		boundingSphereCenter[dynamiteJumper] = new Vector2(-2.1f, 0.85f);
+		boundingSphereCenter[10] = new Vector2(-1.65f, 2.05f);
+		boundingSphereCenter[11] = new Vector2(-1.75f, 2f);
+		boundingSphereCenter[12] = new Vector2(-1.85f, 1.9f);
+		boundingSphereCenter[13] = new Vector2(-2f, 1.75f);
+		boundingSphereCenter[14] = new Vector2(-2.1f, 1.45f);
+		boundingSphereCenter[15] = new Vector2(-2.1f, 1.25f);
+		boundingSphereCenter[16] = new Vector2(-2.1f, 0.85f);
 		boundingSphereCenter[17] = new Vector2(-2.1f, 0.6f);
 		boundingSphereCenter[18] = new Vector2(-2.1f, 0.4f);
 		boundingSphereCenter[19] = new Vector2(-2.1f, 0.15f);
@@ -153,7 +153,7 @@ public class PlayerSharkScript : MonoBehaviour {
 					}
 					
 					//check if we have jumper and play jumper noise and spawn water splash, end shark anim
-					if(curSharkFrame == veggieJumper && endSplashPlayed == false){
+					if(curSharkFrame == 15 && endSplashPlayed == false){
 						GameObject newSplash1 = Instantiate(sharkSplash);
 						if(!mutated){
 							newSplash1.transform.position = sharkPosition + new Vector3(sharkDir * 1.5f, -0.15f, 0);
@@ -222,7 +222,7 @@ public class PlayerSharkScript : MonoBehaviour {
 						endSplashPlayed = true;
 						sharkExploded = true;
 						frameBeforeExplode = curSharkFrame + 4;
-						frameBeforeExplode = Mathf.Clamp(frameBeforeExplode, 0, 23);
+						frameBeforeExplode = Mathf.Clamp(frameBeforeExplode, 0, maxSharkFrame);
 					}
 				}
 				if(badItemType == 3){ //explode again
@@ -231,7 +231,7 @@ public class PlayerSharkScript : MonoBehaviour {
 						endSplashPlayed = true;
 						sharkExploded = true;
 						frameBeforeExplode = curSharkFrame + 6;
-						frameBeforeExplode = Mathf.Clamp(frameBeforeExplode, 0, 23);
+						frameBeforeExplode = Mathf.Clamp(frameBeforeExplode, 0, maxSharkFrame);
 					}
 				}
 				if(badItemType == 4){ //decoy - fish decoy bubbles
@@ -245,7 +245,7 @@ public class PlayerSharkScript : MonoBehaviour {
 						endSplashPlayed = true;
 						sharkExploded = true;
 						frameBeforeExplode = curSharkFrame;
-						frameBeforeExplode = Mathf.Clamp(frameBeforeExplode, 0, 23);
+						frameBeforeExplode = Mathf.Clamp(frameBeforeExplode, 0, maxSharkFrame);
 					}
 				}
 			}
@@ -497,15 +497,15 @@ public class PlayerSharkScript : MonoBehaviour {
 					jumpersAte++;
 					ateSomething = true;
 					typeAte = jumperType;
-					if (jumperType == 8) {
+					if (jumperType == crew) {
 						gpcScript.sollavoAchievements.AteCrew();
-					} else if (jumperType == 12) {
+					} else if (jumperType == medic) {
 						gpcScript.sollavoAchievements.AteMedic();
-					} else if (jumperType == 13) {
+					} else if (jumperType == priest) {
 						gpcScript.sollavoAchievements.AtePriest();
-					} else if (jumperType == 14) {
+					} else if (jumperType == harpooner) {
 						gpcScript.sollavoAchievements.AteHarpooner();
-					} else if (9 <= jumperType && jumperType <= 11) {
+					} else if (star1 <= jumperType && jumperType <= star3) {
 						gpcScript.sollavoAchievements.AteStar();
 					} else {
 						gpcScript.sollavoAchievements.AteJumper();

@@ -1924,21 +1924,21 @@ public class gamePlayScript : MonoBehaviour {
 			sharkIndicatorLabels[x].text = "Indigestion";
 			sharkIndicatorLabels[x].color = new Color(0.0f, 0.74f, 0.0f);
 			sharkIndicatorLabels[x].effectColor = new Color(0.0f, 0.164f, 0.0f);
-			sharkIndicatorSprites[x].sprite2D = sharkDisposedSprites[1];
+			sharkIndicatorSprites[x].sprite2D = sharkDisposedSprites[sickShark];
 		}
 		else if (playerSharks[x].GetComponent<PlayerSharkScript>().IsExploded())
 		{
 			sharkIndicatorLabels[x].text = "Respawning";
 			sharkIndicatorLabels[x].color = new Color(0.815f, 0.0f, 0.0f);
 			sharkIndicatorLabels[x].effectColor = new Color(0.2f, 0.0f, 0.0f);
-			sharkIndicatorSprites[x].sprite2D = sharkDisposedSprites[2];
+			sharkIndicatorSprites[x].sprite2D = sharkDisposedSprites[ghostShark];
 		}
 		else if (playerSharks[x].GetComponent<PlayerSharkScript>().IsInfatuated())
 		{
 			sharkIndicatorLabels[x].text = "Infatuated";
 			sharkIndicatorLabels[x].color = new Color(1.0f, 0.576f, 1.0f);
 			sharkIndicatorLabels[x].effectColor = new Color(0.329f, 0.0f, 0.329f);
-			sharkIndicatorSprites[x].sprite2D = sharkDisposedSprites[3];
+			sharkIndicatorSprites[x].sprite2D = sharkDisposedSprites[loveShark];
 		}		
 	}
 	

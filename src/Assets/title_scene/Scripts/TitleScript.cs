@@ -1748,7 +1748,7 @@ public class TitleScript : MonoBehaviour {
 		
 		PlayMenuClick();
 		//unselect all
-		for(int x = 0; x < 6; x++){
+		for(int x = 0; x < maxProfilesPerScreen; x++){
 			fileItemWidgets[x].GetComponentsInChildren<UI2DSprite>(true)[0].sprite2D = grayStar;
 			fileItemWidgets[x].GetComponentsInChildren<UI2DSprite>(true)[1].gameObject.SetActive(false);
 		}
@@ -2603,7 +2603,7 @@ public class TitleScript : MonoBehaviour {
 						
 						
 						if(fileItemsChanged){
-							for(int x = 0; x < 6; x++){
+							for(int x = 0; x < maxProfilesPerScreen; x++){
 								fileItemWidgets[x].gameObject.SetActive(false);
 							}
 							if(fileItemList.Count > 0){
