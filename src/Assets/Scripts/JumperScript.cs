@@ -308,17 +308,17 @@ public class JumperScript : MonoBehaviour {
     IEnumerator VomitEffects(Vector3 pos)
     {
         bloodFxTimer += Time.deltaTime;
-        GameObject bloodSplatterSys = Instantiate(veggieVomit);
-        bloodSplatterSys.transform.position = pos;
+        GameObject vomitSys = Instantiate(veggieVomit);
+        vomitSys.transform.position = pos;
 
-        bloodSplatterSys = Instantiate(vomit1);
-        bloodSplatterSys.transform.position = pos;
+        vomitSys = Instantiate(vomit1);
+        vomitSys.transform.position = pos;
 
     
 
         yield return new WaitForSeconds(0.3f);
-        bloodSplatterSys = Instantiate(vomit2);
-        bloodSplatterSys.transform.position = pos + new Vector3(0, -1.0f, 0);
+        vomitSys = Instantiate(vomit2);
+        vomitSys.transform.position = pos + new Vector3(0, -1.0f, 0);
     }
 
     public void ResetJumper(bool isBad)
@@ -565,11 +565,11 @@ public class JumperScript : MonoBehaviour {
         orig.x = helpers.RandomBetween(-5.6f, 5.6f);
         transform.position = orig;
 
-        float gDelay = 1.7f;
-        gDelay += gpcScript.GetGameLevel() / 7;
-        gDelay += helpers.RandomBetween(-0.5f, 0.5f);
-        gDelay = Mathf.Clamp(gDelay, 1.7f, 5.5f);
-        gameObject.GetComponent<Rigidbody2D>().gravityScale = gDelay;
+        float gravity = 1.7f;
+        gravity += gpcScript.GetGameLevel() / 7;
+        gravity += helpers.RandomBetween(-0.5f, 0.5f);
+        gravity = Mathf.Clamp(gravity, 1.7f, 5.5f);
+        gameObject.GetComponent<Rigidbody2D>().gravityScale = gravity;
         dest = helpers.RandomBetween(-1.15f, -3f);
 
         float ratio = (3.0f - (-dest)) * 0.125f;

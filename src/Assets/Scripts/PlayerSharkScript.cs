@@ -192,8 +192,8 @@ public class PlayerSharkScript : MonoBehaviour {
 					//show the negative points when you ate nothing
 					if(curSharkFrame > 17 && !ateSomething && !ateSomethingAdded && !ateSomethingBad){
 						ateSomethingAdded = true;
-						int sharkDirMultiplier = -15 * gpcScript.GetGameLevel();
-						gpcScript.AddScoreBubble(sharkDirMultiplier, transform.position + new Vector3(0.75f * sharkDir, 0, 0));
+						int missPenalty = -15 * gpcScript.GetGameLevel();
+						gpcScript.AddScoreBubble(missPenalty, transform.position + new Vector3(0.75f * sharkDir, 0, 0));
 						gpcScript.sollavoAchievements.BadJump();
 					}
 					//award a tooth if we ate something
@@ -311,8 +311,8 @@ public class PlayerSharkScript : MonoBehaviour {
 		//move shark sprite down at resonable speed until cliff bottom
 		if(disregardCollisions){
 			if(!ateSomethingAdded){
-				int multiplierf = -150 * gpcScript.GetGameLevel();
-				gpcScript.AddScoreBubble(multiplierf, transform.position + new Vector3(0.75f * sharkDir, 0, 0));
+				int hitPenalty = -150 * gpcScript.GetGameLevel();
+				gpcScript.AddScoreBubble(hitPenalty, transform.position + new Vector3(0.75f * sharkDir, 0, 0));
 				ateSomethingAdded = true;
 			}
 

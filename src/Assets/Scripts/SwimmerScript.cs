@@ -37,12 +37,11 @@ public class SwimmerScript : MonoBehaviour
         if (SwimmerAlive)
         {
         
-            Vector3 rot = transform.rotation.eulerAngles;
             transform.eulerAngles = new Vector3(0f, 0f, Mathf.Atan2(-transform.position.y, -transform.position.x) * Mathf.Rad2Deg - 90);
 
 
-            Vector2 destroy = (new Vector3(0, -0.95f, 0) - transform.position).normalized;
-            this.GetComponent<Rigidbody2D>().AddForce(destroy * 8);
+            Vector2 toIsland = (new Vector3(0, -0.95f, 0) - transform.position).normalized;
+            this.GetComponent<Rigidbody2D>().AddForce(toIsland * 8);
 
         }
 
@@ -69,15 +68,15 @@ public class SwimmerScript : MonoBehaviour
             dest = -1;
 
  
-            float curDist = transform.localScale.x;
-            float origDist = 0.5f;
+            float curScale = transform.localScale.x;
+            float baseScale = 0.5f;
             
-            mod = origDist / curDist;
+            mod = baseScale / curScale;
             
-            curDist -= mod / 500;
+            curScale -= mod / 500;
 
-            curDist = Mathf.Clamp(curDist, 0.6f, 1.0f);
-            transform.localScale = new Vector3(curDist, curDist, curDist);
+            curScale = Mathf.Clamp(curScale, 0.6f, 1.0f);
+            transform.localScale = new Vector3(curScale, curScale, curScale);
 
             frameTimer += Time.deltaTime;
             if (frameTimer > frameDelay)

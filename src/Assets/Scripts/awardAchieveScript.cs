@@ -21,8 +21,8 @@ public class awardAchieveScript : MonoBehaviour
 	}
 	void AwardAchievement(GameObject g)
     {
-        int awardIndex = (int)helpers.RandomBetween(5, 25) * 5;
-        amountLabel.text = "+ " + awardIndex;
+        int awardAmount = (int)helpers.RandomBetween(5, 25) * 5;
+        amountLabel.text = "+ " + awardAmount;
         textLabel.text = achievementText[(int)helpers.RandomBetween(0, 5)];
         TweenAlpha.Begin(achievementAwardPanel.gameObject, 0.1f, 1f);
         TweenPosition.Begin(achievementAwardPanel.gameObject, 0.1f, new Vector3(0, 0, 0));

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class comboScript : MonoBehaviour
 {
-    float UpScale = 5f, UpAlpha = 1.0f, UpRot = 0, UpRotMult = 1;
+    float comboScale = 5f, comboAlpha = 1.0f, comboRot = 0, comboRotMult = 1;
 	private gamePlayScript gpcScript;
 	bool inUse = false;
 	// Use this for initialization
@@ -16,33 +16,33 @@ public class comboScript : MonoBehaviour
 	}
 	void Update ()
     {
-        UpScale -= Time.deltaTime*5;
-        if (UpScale < 1.15f)
+        comboScale -= Time.deltaTime*5;
+        if (comboScale < 1.15f)
         {
-            UpRot += UpRotMult;
-            UpRotMult ++;
-            UpRotMult = Mathf.Clamp(UpRotMult, 1, 50);
+            comboRot += comboRotMult;
+            comboRotMult ++;
+            comboRotMult = Mathf.Clamp(comboRotMult, 1, 50);
         }
-        if (UpRot > 180)
+        if (comboRot > 180)
         {
-            UpRot -= 360;
+            comboRot -= 360;
         }
-        if (UpScale < 0.9f)
+        if (comboScale < 0.9f)
         {
-            UpAlpha -= Time.deltaTime * 3;
-            if (UpAlpha < 0f)
+            comboAlpha -= Time.deltaTime * 3;
+            if (comboAlpha < 0f)
             {
-                UpRot = 0;
-                UpAlpha = 1f;
-                UpScale = 5f;
-                UpRotMult = 1;
+                comboRot = 0;
+                comboAlpha = 1f;
+                comboScale = 5f;
+                comboRotMult = 1;
                 inUse = false;
                 gameObject.SetActive(false);
             }
         }
-        UpScale = Mathf.Clamp(UpScale, 0, 10);
-        transform.localScale = new Vector3(UpScale, UpScale, UpScale);
-        GetComponent<Renderer>().material.color = new Color(1f, 1f, 1f, UpAlpha);
+        comboScale = Mathf.Clamp(comboScale, 0, 10);
+        transform.localScale = new Vector3(comboScale, comboScale, comboScale);
+        GetComponent<Renderer>().material.color = new Color(1f, 1f, 1f, comboAlpha);
     }
 	public void Play()
     {

@@ -78,9 +78,9 @@ public class decoyScript : MonoBehaviour
     float GetDownTime(float min, float max)
     {
         float randomTime = helpers.RandomBetween(min, max);
-        float tmp = gpcScript.GetGameLevel()/10f;
-        tmp = Mathf.Clamp(tmp, 0.25f, 4f);
-        randomTime += tmp;
+        float levSlow = gpcScript.GetGameLevel()/10f;
+        levSlow = Mathf.Clamp(levSlow, 0.25f, 4f);
+        randomTime += levSlow;
         return randomTime;
     }
 

@@ -36,9 +36,9 @@ public class dynamiteScript : MonoBehaviour
     void Start()
     {
         explodeSystem.gameObject.SetActive(false);
-        AudioSource[] tmp = GetComponents<AudioSource>();
-        fallingAudio = tmp[0];
-        explodeAudio = tmp[1];
+        AudioSource[] audioSources = GetComponents<AudioSource>();
+        fallingAudio = audioSources[0];
+        explodeAudio = audioSources[1];
 
         rotateSpeed = helpers.RandomBetween(3.5f, 6.5f);
         int rnd = (int)helpers.RandomBetween(0, 100);

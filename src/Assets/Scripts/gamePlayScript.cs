@@ -780,7 +780,7 @@ public class gamePlayScript : MonoBehaviour {
 		PlayAudioClip(menuCancel, centerPan);		
 	}
 
-	public void AwardAchievement(int achieveMentID)
+	public void AwardAchievement(int achievementID)
 	{
 		UpdateAchievementDatabase();
 		databaseUpdateTimer = 0.0f;
@@ -788,7 +788,7 @@ public class gamePlayScript : MonoBehaviour {
 		string text = string.Empty;
 		for (int i=0; i<helpers.AllAchievements.Count; i++)
 		{
-			if (helpers.AllAchievements[i].AID == achieveMentID)
+			if (helpers.AllAchievements[i].AID == achievementID)
 			{
 				amt = helpers.AllAchievements[i].AwardAmount;
 				UpdateTally(amt);
@@ -979,27 +979,27 @@ public class gamePlayScript : MonoBehaviour {
 	{
 		if (pUp1)
 		{
-			int dc = CryptoPlayerPrefs.GetInt("pu_doubler");
-			dc--;
-			CryptoPlayerPrefs.SetInt("pu_doubler", dc);
+			int doublerCount = CryptoPlayerPrefs.GetInt("pu_doubler");
+			doublerCount--;
+			CryptoPlayerPrefs.SetInt("pu_doubler", doublerCount);
 		}
 		if (pUp2)
 		{
-			int rc = CryptoPlayerPrefs.GetInt("pu_respawner");
-			rc--;
-			CryptoPlayerPrefs.SetInt("pu_respawner", rc);
+			int respawnerCount = CryptoPlayerPrefs.GetInt("pu_respawner");
+			respawnerCount--;
+			CryptoPlayerPrefs.SetInt("pu_respawner", respawnerCount);
 		}
 		if (pUp3)
 		{
-			int nc = CryptoPlayerPrefs.GetInt("pu_nullifier");
-			nc--;
-			CryptoPlayerPrefs.SetInt("pu_nullifier", nc);
+			int nullifierCount = CryptoPlayerPrefs.GetInt("pu_nullifier");
+			nullifierCount--;
+			CryptoPlayerPrefs.SetInt("pu_nullifier", nullifierCount);
 		}
 		if (pUp4)
 		{
-			int pc = CryptoPlayerPrefs.GetInt("pu_needle");
-			pc--;
-			CryptoPlayerPrefs.SetInt("pu_needle", pc);
+			int needleCount = CryptoPlayerPrefs.GetInt("pu_needle");
+			needleCount--;
+			CryptoPlayerPrefs.SetInt("pu_needle", needleCount);
 		}
 		
 		TweenAlpha.Begin(powerUpPanel, 0.2f, 0.0f);
@@ -1388,8 +1388,8 @@ public class gamePlayScript : MonoBehaviour {
 		
 		if (rainTimer > rainDelay)
 		{
-			float comp = helpers.RandomBetween(0.0f, 200.0f);
-			if (comp > 195.0f)
+			float rainChance = helpers.RandomBetween(0.0f, 200.0f);
+			if (rainChance > 195.0f)
 			{
 				raining = !raining;
 				rainTimer = 0.0f;	
@@ -1406,12 +1406,12 @@ public class gamePlayScript : MonoBehaviour {
 		
 		if (raining && rainTimer > 1.25f)
 		{
-			bool pl = false;
+			bool foundOne = false;
 			for (int i=0; i<50; i++)
 			{
-				if (Ripples[i].GetComponent<RippleScript>().inUse == false && pl == false)
+				if (Ripples[i].GetComponent<RippleScript>().inUse == false && foundOne == false)
 				{
-					pl = true;
+					foundOne = true;
 					Ripples[i].GetComponent<RippleScript>().Enable();
 				}
 			}
@@ -1644,17 +1644,17 @@ public class gamePlayScript : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(2.0f);
 				
-		int nu = 0;
+		int numFinishes = 0;
 		if (CryptoPlayerPrefs.HasKey("numFinishes"))
 		{
-			nu = CryptoPlayerPrefs.GetInt("numFinishes");
+			numFinishes = CryptoPlayerPrefs.GetInt("numFinishes");
 		}
-		nu++;
-		CryptoPlayerPrefs.SetInt("numFinishes", nu);
+		numFinishes++;
+		CryptoPlayerPrefs.SetInt("numFinishes", numFinishes);
 				
 		goContinueButton.SetActive(false);
 
-		int rew = (int)helpers.RandomBetween(1, 5)*5 + ((gameLevel/2)*5);
+		int reward = (int)helpers.RandomBetween(1, 5)*5 + ((gameLevel/2)*5);
 		
         goScore.text = "Score: " + score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
         
@@ -1664,8 +1664,8 @@ public class gamePlayScript : MonoBehaviour {
 		if (gameLevel >= 5)
 		{						
 			goRewardObject.SetActive(true);
-			goBonus.text = "+ "+rew.ToString();
-			UpdateTally(rew);						
+			goBonus.text = "+ "+reward.ToString();
+			UpdateTally(reward);						
 		}
 	
 		goHigh.gameObject.SetActive(false);
@@ -1675,7 +1675,7 @@ public class gamePlayScript : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		if (gameSettingsObject.AdsAllowed() && nu % 6 == 0)
+		if (gameSettingsObject.AdsAllowed() && numFinishes % 6 == 0)
 		{
 			ShowVideoAd();
 		}
@@ -1756,8 +1756,8 @@ public class gamePlayScript : MonoBehaviour {
 	
 	public void AwardTooth()
 	{
-		int ch = (int)helpers.RandomBetween(0f,100f);
-		if (ch > 0)
+		int chance = (int)helpers.RandomBetween(0f,100f);
+		if (chance > 0)
 		{
 			UpdateTally(1);
 			PlayToothReward();
@@ -1944,17 +1944,17 @@ public class gamePlayScript : MonoBehaviour {
 	
 	public void DrawStopX(Vector3 pos)
 	{
-		int selAward = -1;
+		int selStopX = -1;
 		for (int i=0; i<10; i++)
 		{
-			if (!StopX[i].GetComponent<stopXScript>().IsInUse() && selAward == -1)
+			if (!StopX[i].GetComponent<stopXScript>().IsInUse() && selStopX == -1)
 			{
-				selAward = i;
+				selStopX = i;
 			}
 		}
-		if (selAward != -1)
+		if (selStopX != -1)
 		{
-			StopX[selAward].GetComponent<stopXScript>().Display(pos);
+			StopX[selStopX].GetComponent<stopXScript>().Display(pos);
 		}
 	}
 	
@@ -2095,17 +2095,17 @@ public class gamePlayScript : MonoBehaviour {
 	private void AddNewJumper()
 	{
 		bool isSwimming = false;
-		int ch = (int)helpers.RandomBetween(0.0f, 100.0f);
-		if (ch > 98 - (gameLevel/2))
+		int chance = (int)helpers.RandomBetween(0.0f, 100.0f);
+		if (chance > 98 - (gameLevel/2))
 		{
 			isSwimming = true;
 		}
-		bool pl = false;
+		bool foundOne = false;
 		foreach (GameObject g in JumperFabs)
 		{
-			if (g != null && g.GetComponent<JumperScript>().jumperInUse == false && pl == false)
+			if (g != null && g.GetComponent<JumperScript>().jumperInUse == false && foundOne == false)
 			{
-				pl = true;
+				foundOne = true;
 				g.GetComponent<JumperScript>().ResetJumper(isSwimming);
 			}
 		}

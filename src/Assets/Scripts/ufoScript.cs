@@ -27,7 +27,7 @@ public class ufoScript : MonoBehaviour {
 
     bool alive;
 
-    private bool killPlaneAudio = false;
+    private bool killUfoAudio = false;
     private float volume = 0;
     void Awake(){
         gameObject.GetComponent<AudioSource>().volume = 0;
@@ -47,7 +47,7 @@ public class ufoScript : MonoBehaviour {
         gravityScale = .05f;
         gameObject.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         gameObject.GetComponent<AudioSource>().volume = 0;
-        killPlaneAudio = false;
+        killUfoAudio = false;
         int r = (int)helpers.RandomBetween(0,100);
         ufoDir = 1;
         if (r > 50){
@@ -59,8 +59,8 @@ public class ufoScript : MonoBehaviour {
 		    gameObject.transform.position = new Vector3(9,helpers.RandomBetween(2.65f,3.15f),-20);
         }
 
-        float r2 = helpers.RandomBetween(1f,1.45f);
-        transform.localScale = new Vector3(r2,r2,r2);
+        float scale = helpers.RandomBetween(1f,1.45f);
+        transform.localScale = new Vector3(scale,scale,scale);
 
         maxSpeed = helpers.RandomBetween(3f,4.5f);
         fireDelay = helpers.RandomBetween(.2f,.6f);
@@ -71,15 +71,15 @@ public class ufoScript : MonoBehaviour {
         alive = false;
     }
     void FireLaser(){
-        int lid = -1;
+        int selLaser = -1;
         for (int i = 0; i < maxLasers;i++){
-            if (lasers[i].GetComponent<ufoLaserScript>().IsReady() && lid == -1){
-                lid = i;
+            if (lasers[i].GetComponent<ufoLaserScript>().IsReady() && selLaser == -1){
+                selLaser = i;
             }
         }
-        if (lid != -1){
+        if (selLaser != -1){
             gpcScript.PlayUFOLaser(transform.position.x);
-            lasers[lid].GetComponent<ufoLaserScript>().Fire(transform.position,ufoDir);
+            lasers[selLaser].GetComponent<ufoLaserScript>().Fire(transform.position,ufoDir);
         }
     }
     // Update is called once per frame
@@ -112,7 +112,7 @@ public class ufoScript : MonoBehaviour {
 
             if (!gpcScript.IsMuted()){
                 volume = GetComponent<AudioSource>().volume;
-                if (!killPlaneAudio){
+                if (!killUfoAudio){
                     if (volume < 1){
                         Debug.Log("Hit ufo vol: " + volume);
                         volume += Time.deltaTime;
@@ -128,10 +128,10 @@ public class ufoScript : MonoBehaviour {
             GetComponent<AudioSource>().panStereo = horz;
 
             if ((transform.position.x > 7 && ufoDir == 1)|| (transform.position.x < -7 && ufoDir == -1)){
-                killPlaneAudio = true;
+                killUfoAudio = true;
             }
 
-            if (killPlaneAudio){
+            if (killUfoAudio){
                 volume -= Time.deltaTime;
                 if (volume < 0){
                     volume = 0;

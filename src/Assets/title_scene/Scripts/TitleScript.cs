@@ -574,7 +574,7 @@ public class TitleScript : MonoBehaviour {
 		UIEventListener.Get(optionsButton).onClick += onOptionsButton;
 		
 		
-		UIEventListener.Get(optionsBack).onClick += onOtionsBack;
+		UIEventListener.Get(optionsBack).onClick += onOptionsBack;
 		
 		UIEventListener.Get(fxMuteButton).onClick += onFxMuteButton;
 		UIEventListener.Get(musicMuteButton).onClick += onMusicMuteButton;
@@ -648,7 +648,7 @@ public class TitleScript : MonoBehaviour {
 		//If we have a user ID, but no teeth tally, get the latest from the db and add it...
 		if((PlayerPrefs.GetString("userID").Length > 0 && PlayerPrefs.GetString("userID") != "-1") && PlayerPrefs.GetString("userPass").Length > 0){
 			string uid = PlayerPrefs.GetString("userID");
-			StartCoroutine(GetTTally(uid));
+			StartCoroutine(GetTeethTally(uid));
 		}
 		
 		UIEventListener.Get(bonusVideoButton).onClick += OnBonusVideoButton;
@@ -1817,7 +1817,7 @@ public class TitleScript : MonoBehaviour {
 				
 				string newUserID = items[1];
 				string newUserPass = items[2];
-				StartCoroutine(GetTTally(newUserID));
+				StartCoroutine(GetTeethTally(newUserID));
 				
 				PlayerPrefs.SetString("userID", newUserID);
 				PlayerPrefs.SetString("userPass", newUserPass);
@@ -1835,16 +1835,16 @@ public class TitleScript : MonoBehaviour {
 		}
 	
 	
-	private IEnumerator GetTTally(string uid){
-		Debug.Log("Entered GetTTally() coroutine");
+	private IEnumerator GetTeethTally(string uid){
+		Debug.Log("Entered GetTeethTally() coroutine");
 		syncError = string.Empty;
 		string uploadURL = "http://appmgr.studio.example/asnsTally.php";
 		
-		WWWForm pstForm = new WWWForm();
-		pstForm.AddField("key", "YOUR_API_KEY");
-		pstForm.AddField("uid", uid);
+		WWWForm postForm = new WWWForm();
+		postForm.AddField("key", "YOUR_API_KEY");
+		postForm.AddField("uid", uid);
 
-		WWW cr_post = new WWW(uploadURL, pstForm);
+		WWW cr_post = new WWW(uploadURL, postForm);
 		yield return cr_post;
 		if(cr_post.error != null)
 		{
@@ -1869,11 +1869,11 @@ public class TitleScript : MonoBehaviour {
 		
 		uploadURL = "http://appmgr.studio.example/asnsTally2.php";
 		
-		pstForm = new WWWForm();
-		pstForm.AddField("key", "YOUR_API_KEY");
-		pstForm.AddField("uid", uid);
+		postForm = new WWWForm();
+		postForm.AddField("key", "YOUR_API_KEY");
+		postForm.AddField("uid", uid);
 		
-		cr_post = new WWW(uploadURL, pstForm);
+		cr_post = new WWW(uploadURL, postForm);
 		yield return cr_post;
 		
 		if(cr_post.error != null)
@@ -2042,7 +2042,7 @@ public class TitleScript : MonoBehaviour {
 		}
 	}
 	
-	void onOtionsBack(GameObject g){
+	void onOptionsBack(GameObject g){
 		PlayMenuBack();
 		TweenAlpha.Begin(optionsPanel.gameObject, 0.1f, 0f);
 		curState = TitleState.main;
@@ -2373,15 +2373,15 @@ public class TitleScript : MonoBehaviour {
 			} else {
 			if(!ReturnToMainMenu){
 				
-				int nl = 0;
+				int numLaunches = 0;
 				if(CryptoPlayerPrefs.HasKey("numLaunches")){
-					nl = CryptoPlayerPrefs.GetInt("numLaunches");
+					numLaunches = CryptoPlayerPrefs.GetInt("numLaunches");
 				}
-				nl++;
-				CryptoPlayerPrefs.SetInt("numLaunches", nl);
+				numLaunches++;
+				CryptoPlayerPrefs.SetInt("numLaunches", numLaunches);
 				
 				if(gameSettingsObject.AdsAllowed()){
-					if( (nl % 3) == 0){
+					if( (numLaunches % 3) == 0){
 						ShowVideoAd();
 					} else {
 						StartCoroutine(LaunchGame());
@@ -2704,7 +2704,7 @@ public class TitleScript : MonoBehaviour {
 			teethLabel.text = "0";
 			storeTeethLabel.text = "0";
 			
-			StartCoroutine(GetTTally(gameSettingsObject.userID));
+			StartCoroutine(GetTeethTally(gameSettingsObject.userID));
 			
 			curState = TitleState.main;
 		}
@@ -2736,8 +2736,8 @@ public class TitleScript : MonoBehaviour {
 			hazeSystem.enableEmission = false;
 		}
 		if(rainTimer > rainDelay){
-			float rndBet = helpers.RandomBetween(0f, 200f);
-			if(rndBet > 195){
+			float rainChance = helpers.RandomBetween(0f, 200f);
+			if(rainChance > 195){
 				raining = !raining;
 				rainTimer = 0f;
 				if(!raining){
@@ -2773,10 +2773,10 @@ public class TitleScript : MonoBehaviour {
 			if(lightningplayTimer > 1.3f){
 				lightningplayTimer = 0f;
 				
-					int cntr = (int)helpers.RandomBetween(0f, 100f);
-					if(cntr < 33){
+					int lChance = (int)helpers.RandomBetween(0f, 100f);
+					if(lChance < 33){
 						curlightningObject = 0;
-					} else if(cntr < 67){
+					} else if(lChance < 67){
 						curlightningObject = 1;
 					} else {
 						curlightningObject = 2;
@@ -2794,10 +2794,10 @@ public class TitleScript : MonoBehaviour {
 					lightningplayTimer += Time.deltaTime;
 					if(!lightningaudioPlayed){
 						if(!gameSettingsObject.IsFXMuted()){
-							int cntr = (int)helpers.RandomBetween(0f, 100f);
-							if(cntr < 25){
+							int lChance = (int)helpers.RandomBetween(0f, 100f);
+							if(lChance < 25){
 								fxSource.PlayOneShot(thunderClips[0]);
-							} else if(cntr < 55){
+							} else if(lChance < 55){
 								fxSource.PlayOneShot(thunderClips[1]);
 							} else {
 								fxSource.PlayOneShot(thunderClips[2]);
@@ -3013,7 +3013,7 @@ public class TitleScript : MonoBehaviour {
 		if(curState == TitleState.options){
 			
 			if(Input.GetKeyDown(KeyCode.Escape)){
-				onOtionsBack(gameObject);
+				onOptionsBack(gameObject);
 			}
 			
 			if(!achievementsFetched){
