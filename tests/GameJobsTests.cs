@@ -1,10 +1,10 @@
 using UnityEngine;
 
-/// <summary>One short test a gameplay job (../shared/JOBS.md G1-G14), played through the start program.</summary>
+/// <summary>One short test a gameplay job, played through the start program.</summary>
 public class GameJobsTests : PlayTest
 {
 	[Fact]
-	public void G4_ALeapEatsAJumperAndAnEmptyOneCosts()
+	public void ALeapEatsAJumperAndAnEmptyOneCosts()
 	{
 		game = StartGame();
 		Quiet();
@@ -25,7 +25,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G1_OwnedPowerUpsCanBeChosenAndStartUsesThemUp()
+	public void OwnedPowerUpsCanBeChosenAndStartUsesThemUp()
 	{
 		SignUp();
 		GivePowerUps("1|0|0|1|0|0|0|0");
@@ -44,7 +44,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G2_TheIntroEndsInANewGame()
+	public void TheIntroEndsInANewGame()
 	{
 		SignUp();
 		Do("click playButton", "wait 2");
@@ -67,7 +67,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G3_JumpersFallSwimAndAreSavedOnTheIsland()
+	public void JumpersFallSwimAndAreSavedOnTheIsland()
 	{
 		game = StartGame();
 		for (int i = 0; i < 600 && game.islandGuys[0].activeSelf == false; i++) Do("wait 0.1");
@@ -81,7 +81,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G5_EatingEnoughLevelsUp()
+	public void EatingEnoughLevelsUp()
 	{
 		game = StartGame();
 		Quiet();
@@ -101,7 +101,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G6_BadFoodDisposesOfTheShark()
+	public void BadFoodDisposesOfTheShark()
 	{
 		game = StartGame();
 		Quiet();
@@ -131,7 +131,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G7_MinesBlockLeapsButTheNullifierAndNeedleHelp()
+	public void MinesBlockLeapsButTheNullifierAndNeedleHelp()
 	{
 		game = StartGame();
 		Quiet();
@@ -170,7 +170,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G8_CagesCrackUnderTapsAndSnubTheShark()
+	public void CagesCrackUnderTapsAndSnubTheShark()
 	{
 		game = StartGame();
 		Quiet();
@@ -202,7 +202,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G9_ChemicalSpillAnnihilatorAndPiranhas()
+	public void ChemicalSpillAnnihilatorAndPiranhas()
 	{
 		SignUp();
 		GivePowerUps("0|0|0|0|3|3|1|0");
@@ -228,7 +228,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G10_PauseContinueMuteRestartAndQuit()
+	public void PauseContinueMuteRestartAndQuit()
 	{
 		game = StartGame();
 		Do("click pauseButton", "wait 0.3");
@@ -251,7 +251,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G11_GameOverShowsTheScoreAndSavesIt()
+	public void GameOverShowsTheScoreAndSavesIt()
 	{
 		game = StartGame();
 		Quiet();
@@ -269,7 +269,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G12_AMealEarnsAnAchievementAndTalliesReachTheServer()
+	public void AMealEarnsAnAchievementAndTalliesReachTheServer()
 	{
 		game = StartGame();
 		Quiet();
@@ -286,7 +286,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G13_WeatherAndScenery()
+	public void WeatherAndScenery()
 	{
 		game = StartGame();
 		var moon = game.moonTransform.position;
@@ -307,7 +307,7 @@ public class GameJobsTests : PlayTest
 	}
 
 	[Fact]
-	public void G14_TheAwardTestButtonAndTheHelicopterKey()
+	public void TheAwardTestButtonAndTheHelicopterKey()
 	{
 		game = StartGame();
 		Do("click awardButton", "wait 0.2");

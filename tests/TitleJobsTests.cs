@@ -2,11 +2,11 @@ using ExaGames.Common;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
-/// <summary>One short test a title-scene job (../shared/JOBS.md T1-T15), played through the start program.</summary>
+/// <summary>One short test a title-scene job, played through the start program.</summary>
 public class TitleJobsTests : GameTest
 {
 	[Fact]
-	public void T1_StartReadsPrefsGreetsAndFetchesTheTeethTally()
+	public void StartReadsPrefsGreetsAndFetchesTheTeethTally()
 	{
 		Assert.Equal("Welcome Player!", Label("userLabel"));
 		Assert.Equal("0", Label("teethLabel"));
@@ -24,7 +24,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T2_NewProfileCreatesTheAccountAndTheProfileFile()
+	public void NewProfileCreatesTheAccountAndTheProfileFile()
 	{
 		Do("click playButton", "wait 0.2", "type nameEntryLabel Al", "click createNewButton", "wait 0.2");
 		Assert.NotNull(Find("createUser1Panel"));
@@ -43,7 +43,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T3_ProfilesAreListedSixAPageAndTheSelectedOneLoads()
+	public void ProfilesAreListedSixAPageAndTheSelectedOneLoads()
 	{
 		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "profiles"));
 		for (int i = 0; i < 7; i++)
@@ -66,7 +66,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T4_DeleteRemovesTheProfileFileAndCancelKeepsIt()
+	public void DeleteRemovesTheProfileFileAndCancelKeepsIt()
 	{
 		SignUp("Keeper");
 		string file = Path.Combine(Application.persistentDataPath, "profiles", "Keeper_profile.dat");
@@ -78,7 +78,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T5_OnlineLoginBringsTheProfileBack()
+	public void OnlineLoginBringsTheProfileBack()
 	{
 		SignUp("Roamer");
 		string id = PlayerPrefs.GetString("userID"), pass = PlayerPrefs.GetString("userPass");
@@ -94,7 +94,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T6_LogOutReturnsToGuest()
+	public void LogOutReturnsToGuest()
 	{
 		SignUp();
 		GiveTeeth(50);
@@ -107,7 +107,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T7_PlayLaunchesTheGameWithAnAdEveryThirdLaunch()
+	public void PlayLaunchesTheGameWithAnAdEveryThirdLaunch()
 	{
 		SignUp();
 		int ads = Advertisement.Shown;
@@ -129,7 +129,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T8_CreditsCycleAndHelpPagesThrough()
+	public void CreditsCycleAndHelpPagesThrough()
 	{
 		Do("click helpButton", "wait 0.1");
 		Assert.Equal("Brought To You By", Label("creditsLine1"));
@@ -149,7 +149,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T9_ScoresLocalSortedAndPagedThenGlobal()
+	public void ScoresLocalSortedAndPagedThenGlobal()
 	{
 		PlayerPrefs.SetString("localScores", string.Concat(Enumerable.Range(1, 12).Select(i => "P" + i + "[-]" + i * 100 + "[-]All[-]0[-]" + i + "[>>]")));
 		Do("click scoresButton", "wait 0.3");
@@ -167,7 +167,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T10_OptionsKeepMutesShowTheLoginAndClearScores()
+	public void OptionsKeepMutesShowTheLoginAndClearScores()
 	{
 		SignUp();
 		var title = Script<TitleScript>();
@@ -188,7 +188,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T11_AchievementsShowEarnedOrAll()
+	public void AchievementsShowEarnedOrAll()
 	{
 		SignUp();
 		server.Answer("asnsachud.php", new() { ["un"] = PlayerPrefs.GetString("userID"), ["tallies"] = "30|0|0|0|0|0|0|0|30|0|0|0|0" });
@@ -207,7 +207,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T12_StoreSellsPowerUpsForTeeth()
+	public void StoreSellsPowerUpsForTeeth()
 	{
 		Assert.False(Object("storeButton").GetComponent<UIButton>().isEnabled);
 		SignUp();
@@ -228,7 +228,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T13_MoneyPurchasesAnswerUnpaidUnlessATestPays()
+	public void MoneyPurchasesAnswerUnpaidUnlessATestPays()
 	{
 		SignUp();
 		Do("click storeButton", "wait 0.2", "click store1Tab", "click StoreItemObjects[1]", "wait 0.2");
@@ -248,7 +248,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T14_BonusVideoAwardsTeethAndTheLifeComesBack()
+	public void BonusVideoAwardsTeethAndTheLifeComesBack()
 	{
 		SignUp();
 		Script<BonusTimeManager>().MinutesToRecover = 0.5f;
@@ -263,7 +263,7 @@ public class TitleJobsTests : GameTest
 	}
 
 	[Fact]
-	public void T15_RateMoreGamesAndEscape()
+	public void RateMoreGamesAndEscape()
 	{
 		Do("click rateButton", "click gamesButton");
 		Assert.Contains("[open] market://details?id=com.brightharbor.asns", log);
