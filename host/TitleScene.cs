@@ -231,7 +231,7 @@ namespace Sharks
 				var (id, price, currency, tab, name) = items[i];
 				var item = title.StoreItemObjects[i] = Obj("StoreItemObjects[" + i + "]", panels[tab].transform);
 				var s = item.AddComponent<storeItem>();
-				s.itemID = id; s.price = price; s.currencyType = currency;
+				s.itemID = id; s.price = price;
 				s.titleLabel = Make<UILabel>("titleLabel", item.transform);
 				s.titleLabel.text = name;
 				s.amountLabel = id > 100 ? Make<UILabel>("amountLabel", item.transform) : null;

@@ -2064,7 +2064,6 @@ public class gamePlayScript : MonoBehaviour {
 				SharkJumpAudioSource.GetComponent<AudioSource>().PlayOneShot(sharkUpSplash);
 			}
 			GameObject tmpJS = Instantiate(sharkJumpSplash);
-			int splashDir = playerSharks[selShark].GetComponent<PlayerSharkScript>().GetSharkDir();
 			tmpJS.transform.position = pos;
 		}
 		else

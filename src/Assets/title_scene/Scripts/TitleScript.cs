@@ -366,7 +366,7 @@ public class TitleScript : MonoBehaviour {
 		
 		try{
 			BonusTimeManager = GameObject.FindGameObjectWithTag("bonusTimerObject").GetComponent<ExaGames.Common.BonusTimeManager>();
-		} catch(Exception e){
+		} catch(Exception){
 			if(BonusTimeManager == null){
 				Application.LoadLevel("title_Scene");
 			}
@@ -1260,14 +1260,6 @@ public class TitleScript : MonoBehaviour {
 		PlayMenuClick();
 		
 		int id = g.GetComponent<storeItem>().itemID;
-		float price = g.GetComponent<storeItem>().price;
-		int currType = g.GetComponent<storeItem>().currencyType;
-		string descr = g.GetComponent<storeItem>().titleLabel.text;
-		
-		string currency = "Dollars";
-		if(currType == 2){
-			currency = "Teeth";
-		}
 		
 		if(id == 8){
 			Debug.Log("Purchasing item id: " + id.ToString());
@@ -1427,7 +1419,6 @@ public class TitleScript : MonoBehaviour {
 		notEnufPanel.gameObject.SetActive(true);
 		neTitle.text = title;
 		
-		int d = price - CryptoPlayerPrefs.GetInt("teeth");
 		neMessage.text = messageText;
 		neMessage2.text = string.Empty;
 		

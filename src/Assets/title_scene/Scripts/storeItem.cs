@@ -4,7 +4,6 @@ public class storeItem : MonoBehaviour
 {
 	public int itemID;
 	public float price;
-	public int currencyType; //2 = teeth, else money
 	public UILabel titleLabel;
 	public UILabel amountLabel;
 	public GameObject infoButton;
