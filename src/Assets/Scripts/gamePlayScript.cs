@@ -572,7 +572,7 @@ public class gamePlayScript : MonoBehaviour {
 		UIEventListener.Get(pauseButton).onClick += this.onPause; 
 		UIEventListener.Get(chemButton).onClick += this.OnChemClick;
 		UIEventListener.Get(nukeButton).onClick += this.OnNukeClick;
-		UIEventListener.Get(piranhaButton).onClick += this.OnPirahnaClick;
+		UIEventListener.Get(piranhaButton).onClick += this.OnPiranhaClick;
 		
 		UIEventListener.Get(powerUp1).onClick += this.OnPowerUp1;
 		UIEventListener.Get(powerUp2).onClick += this.OnPowerUp2;
@@ -849,13 +849,13 @@ public class gamePlayScript : MonoBehaviour {
 		curIslandGuy = 0;
 	}
 	
-	private void OnPirahnaClick(GameObject g)
+	private void OnPiranhaClick(GameObject g)
 	{
 		if (CryptoPlayerPrefs.GetInt("pu_piranha") > 0)
 		{
-			int pirahnaCount = CryptoPlayerPrefs.GetInt("pu_piranha");
-			pirahnaCount--;
-			CryptoPlayerPrefs.SetInt("pu_piranha", pirahnaCount);			
+			int piranhaCount = CryptoPlayerPrefs.GetInt("pu_piranha");
+			piranhaCount--;
+			CryptoPlayerPrefs.SetInt("pu_piranha", piranhaCount);			
 			StartCoroutine(Swarm());
 		}
 	}
